@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public class AppConstant
 {
-	public const string	WEBAPI_URL_BASE			= "https://api.game-site.example/api/";
+	public static readonly string	WEBAPI_URL_BASE			= getSetting("GAME_API_URL", "https://api.game-site.example/api/");
 	private const string _DEFAULTAPPVERSION = "0.0.0";
 
 	private const string	_TERMINAL_VERSION		= "1.0.0.14";
@@ -22,6 +22,11 @@ public class AppConstant
 	public const int	KPI_EVENT_ID_TUTORIAL_END				= 29786;	// 29786 fla_kug_ssdd_0002 チュートリアル終了
 	public const int	KPI_EVENT_ID_ACCESS						= 29809;	// 29809 fla_kug_ssdd_0003 アクセスイベント
 	public const int	KPI_EVENT_ID_INFO_OPEN					= 29811;	// 29811 fla_kug_ssdd_0004 アプリ内広告起動
+
+	public class KpiEvent
+	{
+		public const int	KPI_GAME_TITLE_DISP		= KPI_EVENT_ID_ACCESS;	// タイトル表示（アクセスイベント）
+	}
 
 	// ガチャ　最高レア（紫）&課金
 	public const int	KPI_EVENT_ID_ITEM_1						= 29787;	// 29787 fla_kug_ssdd_0005 アイテム経験済み最高レア
@@ -84,9 +89,16 @@ public class AppConstant
 	public const int	KPI_EVENT_ID_RANK_75					= 37967;	// 37967 fla_kug_ssdd_0055 ランク75に上昇
 	public const int	KPI_EVENT_ID_RANK_100					= 37968;	// 37968 fla_kug_ssdd_0056 ランク100に上昇
 
-	public static readonly string	RESOURCE_URL			= "http://resource.game-cdn.example/resource/"; 	// S3の本番にはresource
+	public static readonly string	RESOURCE_URL			= getSetting("GAME_RESOURCE_URL", "http://resource.game-cdn.example/resource/"); 	// S3の本番にはresource
 	public static readonly string	BUCKET_RAW_DATA			= "ssdd-resource";	// S3の生データ
-	public static readonly string	BUCKET_RESOURCE_URL		= "http://" + BUCKET_RAW_DATA + ".s3.amazonaws.com/";
+	public static readonly string	BUCKET_RESOURCE_URL		= getSetting("GAME_BUCKET_URL", "http://" + BUCKET_RAW_DATA + ".s3.amazonaws.com/");
+
+	// 環境変数で指定があればその値、なければ既定値
+	private static string getSetting(string name, string strDefault)
+	{
+		string value = Environment.GetEnvironmentVariable(name);
+		return string.IsNullOrEmpty(value) ? strDefault : value;
+	}
 
 	public	static readonly string	URL_AGREEMENTS	= "http://www.game-site.example/ssdd/agreements/";
 	public	static readonly string	URL_SHIKIN_KESSAI = "http://www.game-site.example/ssdd/shikin_kessai_android/";

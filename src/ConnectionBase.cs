@@ -80,7 +80,7 @@ public class ConnectionBase
     /// </summary>
     private void setWebAPIURL()
     {
-        _strWebAPIURL = "https://api.game.example/api/";
+        _strWebAPIURL = AppConstant.WEBAPI_URL_BASE;
         // Only the lower bound of the first range is checked; any code below 100 fails it and
         // every following test, so it keeps the bare base URL with no endpoint suffix.
         if (ConnTypeBase1XX <= this.intType && this.intType < ConnTypeBase2XX)
@@ -402,7 +402,7 @@ public class ConnectionBase
     {
         ConnectionResponse.STATUS_CODE status_code = info.statusCode;
         switch (status_code) {
-            case ConnectionResponse.STATUS_CODE.SUCCESS: {
+            case ConnectionResponse.STATUS_CODE.OK: {
                 // 取得成功
                 if (www != null) {
                     string cookieStr = null;

@@ -544,6 +544,7 @@ public class ContentData
 	/// </remarks>
 	public enum EnumEventStatusFlag
 	{
+		None = -1,						//!< 未設定（送信しない）
 		StatusNew = 0,                  //!< 未読
 		StatusRead,                     //!< 既読
 		StatusDelete,                   //!< 削除状態
@@ -873,6 +874,8 @@ public class ContentData
 		SpeakerTime4,
 		SpeakerTime5,
 		SpeakerTime6,
+		// ホームの挨拶（時間帯）
+		Common = SpeakerTime1, Morning = SpeakerTime2, Noon = SpeakerTime3, Afternoon = SpeakerTime4, Evening = SpeakerTime5, Midnight = SpeakerTime6,
 
 		/// <summary>
 		/// スピーカー月
@@ -889,6 +892,7 @@ public class ContentData
 		SpeakerMonth10,
 		SpeakerMonth11,
 		SpeakerMonth12,
+		Month_01 = SpeakerMonth1, Month_02, Month_03, Month_04, Month_05, Month_06, Month_07, Month_08, Month_09, Month_10, Month_11, Month_12,
 
 		/// <summary>
 		/// スピーカー季節
@@ -904,6 +908,8 @@ public class ContentData
 		SpeakerSeason9,			//夏
 		SpeakerSeason10,
 		SpeakerSeason11,
+		// ホームの挨拶（季節）。夏はSpeakerSeason9
+		New_Year = SpeakerSeason1, Valentine, April_Fool, Locus_Kiss, Golden_Week, Star_Festival, Year_End, Halloween, Summer, Christmas, Boxing_Day,
 
 		/// <summary>
 		/// スピーカー誕生日
@@ -915,6 +921,7 @@ public class ContentData
 		SpeakerBirthday5,
 		SpeakerBirthday6,
 		SpeakerBirthday7,
+		Member_Birthday = SpeakerBirthday1, Culture_Day, Anniversary, Ayasu_Birthday, Karin_Birthday, Kanan_Birthday, Setsuna_Birthday,
 
 		/// <summary>
 		/// メニュー
@@ -935,6 +942,7 @@ public class ContentData
 		GatyaSE,
 		TopBGM = 2501,
 		TopSE,
+		Divergence = Splash, Login = Title, UNIT_SELECT = LiveStart, MAIN_CLEAR_ALL = StorySelectVoice,
 
 		/// <summary>
 		/// ライブ関係
@@ -969,6 +977,8 @@ public class ContentData
 
 		Rankup = 6101,
 		Unlock,
+		LiveRankUpChara = Rankup, ENTRY2 = Unlock, AD_CMN_0002_A_UNLOCK = Unlock,
+		VOICE_TITLE_CALL = Profile, VOICE_TITLE_START = ProfileSelect,
 
 		/// <summary>
 		/// チュートリアル用演出ボイス
@@ -981,4 +991,6 @@ public class ContentData
 		TutorialIngame6,
 		TutorialIngame7,
 	}; // EnumVoiceGroup
+
+	public enum VoiceCommon : short { LOGIN = (short)EnumVoiceGroup.LoginBonus };
 }

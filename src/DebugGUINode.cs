@@ -96,7 +96,7 @@ public class DebugGUINode : IDisposable
         return _strName;
     }
 
-    private void SetReceiver(DebugGUINode.OnDebugGUIFunc receiver)
+    public void SetReceiver(DebugGUINode.OnDebugGUIFunc receiver)
     {
         _delegateReceiver += receiver;
     }
@@ -350,7 +350,7 @@ public class DebugGUINode : IDisposable
     /// <summary>
     /// コマンド発行用ラベルを作る
     /// </summary>
-    public bool CreateCommandLabel<CommandArgType>(string label, CommandArgType commandId, OnCommand<CommandArgType> func)
+    public bool CreateCommandLabel<CommandArgType>(string label, CommandArgType commandId, OnCommand<CommandArgType> func = null)
     {
         var rect = ScrollViewScope.GetNextLineRect();
         bool res = false;

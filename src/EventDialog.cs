@@ -19,7 +19,7 @@ public class EventDialog : DialogBase {
 	{
 		switch(pos)
 		{
-		case DialogButtonPosition.Ok:
+		case DialogButtonPosition.Center:
 			// Only unread events call the server to mark them as read. Read events just close.
 			if(this._customEvent.CustomEvent.IsNew)
 			{

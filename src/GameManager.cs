@@ -2516,7 +2516,7 @@ public class GameManager : Singleton<GameManager>
                 _PlayVoice((int)ContentData.EnumVoiceGroup.LiveFullCombo, true);
             }
             // The rank is sent as FAILED if the player already failed once, even after continuing.
-            Connect305UpdateScoreInfo.StartConnection(userData.Mid, userData.ChallengeLevel, DataManager.GetUserStatusData().SelectCid, (short)_mngScore.IntScoreResult[0], (short)_mngScore.IntScoreResult[1], (short)_mngScore.IntScoreResult[2], (short)_mngScore.IntScoreResult[3], (short)_mngScore.IntCombCountMax, _blnPlayingFailed == false ? (short)_mngScore.GetRank() : (short)ContentData.EnumRank.FAILED, _mngScore.IntTotalScore, fullcombo ? (short)1 : (short)0, userData.Support.UidFriend, userData.Support.IsFriend() ? (short)1 : (short)0, Singleton<TrackManager>.instance.BlnIsGetItem ? (short)1 : (short)0, () =>
+            Connect305UpdateScoreInfo.StartConnection(userData.Mid, userData.ChallengeLevel, DataManager.GetUserStatusData().SelectCid, (short)_mngScore.IntScoreResult[0], (short)_mngScore.IntScoreResult[1], (short)_mngScore.IntScoreResult[2], (short)_mngScore.IntScoreResult[3], (short)_mngScore.IntCombCountMax, _blnPlayingFailed == false ? (short)_mngScore.GetRank() : (short)LiveRank.Failed, _mngScore.IntTotalScore, fullcombo ? (short)1 : (short)0, userData.Support.UidFriend, userData.Support.IsFriend() ? (short)1 : (short)0, Singleton<TrackManager>.instance.BlnIsGetItem ? (short)1 : (short)0, () =>
             {
                 ContentData.EnumUserFlag eventId = ContentData.GetFlagTypeForMusic(userData.Mid);
                 int flag = DataManager.GetUserFlagData().GetNewValueForMusic(eventId, userData.ChallengeLevel);
@@ -2729,7 +2729,7 @@ public class GameManager : Singleton<GameManager>
 					else
 					{
 						ScreenLock.Begin(gameObject);
-						Connect305UpdateScoreInfo.StartConnection(userData.Mid, userData.ChallengeLevel, DataManager.GetUserStatusData().SelectCid, (short)_mngScore.IntScoreResult[0], (short)_mngScore.IntScoreResult[1], (short)_mngScore.IntScoreResult[2], (short)_mngScore.IntScoreResult[3], (short)_mngScore.IntCombCountMax, (short)ContentData.EnumRank.FAILED, _mngScore.IntTotalScore, _mngScore.IntCombCountMax >= _mngScore.IntCombFull ? (short)1 : (short)0, userData.Support.UidFriend, userData.Support.IsFriend() ? (short)1 : (short)0, 0, () =>
+						Connect305UpdateScoreInfo.StartConnection(userData.Mid, userData.ChallengeLevel, DataManager.GetUserStatusData().SelectCid, (short)_mngScore.IntScoreResult[0], (short)_mngScore.IntScoreResult[1], (short)_mngScore.IntScoreResult[2], (short)_mngScore.IntScoreResult[3], (short)_mngScore.IntCombCountMax, (short)LiveRank.Failed, _mngScore.IntTotalScore, _mngScore.IntCombCountMax >= _mngScore.IntCombFull ? (short)1 : (short)0, userData.Support.UidFriend, userData.Support.IsFriend() ? (short)1 : (short)0, 0, () =>
 						{
 							ScreenLock.End(gameObject);
 							OnResult();

@@ -31,7 +31,7 @@ public class Home : MonoBehaviour {
 
 	private PAGE_TYPE _customNowPage = PAGE_TYPE.MAIN;
 	private ContentData.EnumMailType _customMailType;
-	private ContentData.EnumMailStatusFlag _customMailStatus =  ContentData.EnumMailStatusFlag.StatusNoRead;
+	private ContentData.EnumMailStatusFlag _customMailStatus =  ContentData.EnumMailStatusFlag.StatusNoread;
 
 	private GameObject _gobjMain = null;
 	private GameObject _gobjEvent = null;

@@ -84,7 +84,7 @@ public class HttpDataGetUtility
 	private static void Download_callback( WWW www, ConnectionResponse info ){
 		ConnectionResponse.STATUS_CODE code = info.statusCode;
 		switch( code ){
-		case ConnectionResponse.STATUS_CODE.StatusCode_Success:
+		case ConnectionResponse.STATUS_CODE.OK:
 			{
 				string strDstPath = info.userInfo.ToString();
 				byte[] bytes = www.bytes;

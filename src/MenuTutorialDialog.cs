@@ -99,7 +99,7 @@ public class MenuTutorialDialog : DialogBase
 		CommonLib.SafeDispose(ref _resAtlas);
 	}
 	
-	public void SetParameter(PlayerPrefsWrapper.EnumTutorial type, System.Action act)
+	public void SetParameter(PlayerPrefsWrapper.EnumTutorial type, System.Action act = null)
 	{
 		_actCallBack = act;
 		if (type == PlayerPrefsWrapper.EnumTutorial.METHOD)

@@ -655,7 +655,7 @@ public class ResourceManager : Singleton<ResourceManager> {
 	* @param [in] act 生成時に呼ばれるAction
 	* 返り値 この各リソースのTのポインタを返します
 	*/
-	public T CreateResourceObjectNoCache<T>(string name, Action<ResourceObject> act) where T : ResourceObject{
+	public T CreateResourceObjectNoCache<T>(string name, Action<ResourceObject> act = null) where T : ResourceObject{
 		return createResourceObject<T>(name, false, act);
 	}
 

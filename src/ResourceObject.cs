@@ -214,6 +214,13 @@ public partial class ResourceObject : IEnumerable, IEquatable<ResourceObject> {
 	}
 
 	/**
+	 * リソースの構築が完了しているかどうかを返す(override)
+	 * */
+	public virtual bool IsConstructed() {
+		return IsOpened();
+	}
+
+	/**
 	 * リソースを開くのに失敗しているかどうか
 	 * */
 	public bool IsFailed() {

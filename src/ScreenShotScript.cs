@@ -55,7 +55,7 @@ public class ScreenShotScript
 
 			switch(res.statusCode)
 			{
-			case ConnectionResponse.STATUS_CODE.Success:
+			case ConnectionResponse.STATUS_CODE.OK:
 				if (w == null || w.text.IndexOf("<Error>") > -1)
 				{
 					// エラー							

@@ -149,7 +149,7 @@ public class Shop : MonoBehaviour
             () =>
             {
                 dispPresentOpenFromAnim();
-            }, MenuSceneFadeManager.FADE_COLOR.WHITE);
+            }, MenuSceneFadeManager.FADE_COLOR.WHITE, MenuSceneFadeManager.FADE_TYPE.ALLALPHA);
     }
 
     //Shop画面へ

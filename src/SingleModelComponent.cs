@@ -7,6 +7,9 @@ public class SingleModelComponent : MonoBehaviour
 {
 	private const string			ROLLOVER_ANIM_NAME = "rollover.vmd";
 
+	// 装備パーツ番号（ModelComponentと同じ1～4）
+	private enum EQUIP_TYPE : short { UPPER = 1, SKIRT, UNDER, ACCESORRY }
+
 	private float					_fltProcessingTime				= 0f;					//!< 処理予約時間
 	private TResourceAutoPtr< AssetBundleResourceObject >	_resBaseModelBundle			= new TResourceAutoPtr< AssetBundleResourceObject >();	//!< 読み込みオブジェクト
 	private TResourceAutoPtr< AssetBundleResourceObject >	_resUpperModelBundle		= new TResourceAutoPtr< AssetBundleResourceObject >();	//!< 読み込みオブジェクト

@@ -264,7 +264,7 @@ public class Title : MonoBehaviour {
         // The opening movie is fetched only if it is missing or its hash does not match. On
         // failure the page stays as it is, because downloadFileToRetry has already shown the error
         // dialog.
-        if (FileDownloadUtility.CheckFileExistAndHash(ContentData.FILENAME_OPENINGMOVIE) != FileDownloadUtility.FILE_STATUS.COMPLETE) {
+        if (FileDownloadUtility.CheckFileExistAndHash(ContentData.FILENAME_OPENINGMOVIE) != FileDownloadUtility.FILE_STATUS.LOCAL) {
             yield return StartCoroutine(downloadFileToRetry(ContentData.FILENAME_OPENINGMOVIE));
             if (_blnIsError) {
                 yield break;

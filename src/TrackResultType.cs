@@ -4,6 +4,7 @@ public enum TrackResultType
     /// Judgement quality rises with the value, from Bad at 0.
     /// </summary>
     Bad = 0, //ヘタクソ
+    Miss = Bad, //ミス（Badと同じ）
     Good, //いいね
     Great, //すばらしい
     Excellent, //エクセレント

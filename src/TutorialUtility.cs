@@ -49,14 +49,17 @@ public class TutorialUtility
 
     /**
      * @brief 指定チュートリアルが未実施であれば起動する。
+     * @return 起動したらtrue
      */
-    public static void TutorialCheckAndGo(PlayerPrefsWrapper.EnumTutorial type, Action act = null)
+    public static bool TutorialCheckAndGo(PlayerPrefsWrapper.EnumTutorial type, Action act = null)
     {
         // A null act is passed through to the dialog unchanged.
         if (!IsTutorialEnd(type))
         {
             goTutorial(type, act);
+            return true;
         }
+        return false;
     }
 
     /**

@@ -205,7 +205,7 @@ public class UserStoryData : BaseData
 			data = new UserStoryData();
 			data.chapter		= chapter;
 			data.selection		= selection;
-			data.flag_status	= (int)ContentData.EnumStoryStatus.New;
+			data.flag_status	= (int)ContentData.EnumStoryStatusFlag.StatusNewDisp;
 			data.clear_count	= 0;
 			data.clear_date		= 0;
 			data.SetMaster();
@@ -218,14 +218,14 @@ public class UserStoryData : BaseData
 	/// </summary>
 	public bool isNewStory()
 	{
-		return flag_status == (short)ContentData.EnumStoryStatus.New;
+		return flag_status == (short)ContentData.EnumStoryStatusFlag.StatusNewDisp;
 	}
 	/// <summary>
 	/// クリアしたストーリーかどうか
 	/// </summary>
 	public bool isClearStory()
 	{
-		return flag_status == (short)ContentData.EnumStoryStatus.Clear;
+		return flag_status == (short)ContentData.EnumStoryStatusFlag.StatusClear;
 	}
 
 	/// <summary>ストーリー情報</summary>
@@ -257,7 +257,7 @@ public class UserStoryData : BaseData
 		// list.
 		data.chapter		= 999;
 		data.selection		= 1;
-		data.flag_status	= (int)ContentData.EnumStoryStatus.Unlock;
+		data.flag_status	= (int)ContentData.EnumStoryStatusFlag.StatusLib;
 		data.SetMaster();
 		return data;
 	}
