@@ -288,7 +288,8 @@ public partial class GameServer : IDisposable
 			byte[] plain = ApiCrypto.Decrypt(body, ApiCrypto.Key(plainIv), plainIv, md5);
 			if (plain == null && uid != null) plain = ApiCrypto.Decrypt(body, ApiCrypto.Key(uid), ApiCrypto.MixedIv(iv48), md5);
 			var envelope = plain == null ? null : Json.Read(Encoding.UTF8.GetString(plain)) as Rec;
-			var list = envelope == null ? null : envelope["data"] as List<object>;
+			object data = null;
+			var list = envelope != null && envelope.TryGetValue("data", out data) ? data as List<object> : null;
 			var request = list != null && list.Count > 0 ? list[0] as Rec : null;
 			int type = request == null ? 0 : request.I("type");
 			if (request == null || type / 100 * 100 != endpointBase(endpoint)) {

@@ -1,5 +1,5 @@
 // Stand-in for the engine's rendering and physics API (Camera, renderers, Mesh, Material, Shader,
-// Texture, TextAsset, Font, ParticleSystem, Light, colliders, Physics), written from the game's
+// TextAsset, Font, ParticleSystem, colliders, Physics), written from the game's
 // callers for a headless .NET build: nothing is drawn, a ray hits nothing.
 using System.Collections.Generic;
 
