@@ -26,7 +26,7 @@ public class BuyCrystalDialog : DialogBase
 	protected override void onButtonClick(GameObject obj, DialogButtonPosition pos)
 	{
 		switch(pos){
-		case DialogButtonPosition.Left:
+		case DialogButtonPosition.Center:
 			CloseDialog();
 			break;
 		}

@@ -36,6 +36,6 @@ public class ClampIntOperator : INumericOperator<int>
 
 	public int Sub(int a, int b)
 	{
-		return Add(a, -b);
+		return (int)CommonLib.DLClamp((long)a - b, MinValue, MaxValue);
 	}
 }

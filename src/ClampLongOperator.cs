@@ -36,6 +36,6 @@ public class ClampLongOperator : INumericOperator<long>
 
 	public long Sub(long a, long b)
 	{
-		return Add(a, -b);
+		return (long)CommonLib.DLClamp((decimal)a - b, MinValue, MaxValue);
 	}
 }

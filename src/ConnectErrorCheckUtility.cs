@@ -182,9 +182,9 @@ public class ConnectErrorCheckUtility
 	{
 		bool flag = false;
 
-		if(CheckError(ContentData.EnumConnectionErrorCode._319_PARTS_NOFIT, "確認", "選択された衣装は所持していません。")){
+		if(CheckError(ContentData.EnumConnectionErrorCode._319_PARTS_NOFIT, "確認", "選択されたパーツが一致しません。")){
 		}
-		else if (CheckError(ContentData.EnumConnectionErrorCode._319_COSTUME_NOT_HAVE, "確認", "選択されたパーツが一致しません。")){
+		else if (CheckError(ContentData.EnumConnectionErrorCode._319_COSTUME_NOT_HAVE, "確認", "選択された衣装は所持していません。")){
 		}
 		else {
 			flag = true;

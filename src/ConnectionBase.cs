@@ -500,7 +500,7 @@ public class ConnectionBase
                             "",
                             (DialogBase dialog, GameObject obj, DialogButtonPosition pos) => {
                                 switch (pos) {
-                                    case DialogButtonPosition.Left: {
+                                    case DialogButtonPosition.Center: {
                                         Application.LoadLevel("TitleScene");
                                     }
                                     break;

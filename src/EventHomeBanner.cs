@@ -195,7 +195,7 @@ public class EventHomeBanner : MonoBehaviour {
 			if(this._lstResTex[cnt] == null || this._lstResTex[cnt].Ptr == null || 
 				this._lstResTex[cnt].Ptr.IsFailed() == true)
 			{
-                if(this._lstResTex[cnt].Ptr.IsFailed())
+                if(this._lstResTex[cnt] != null && this._lstResTex[cnt].Ptr != null && this._lstResTex[cnt].Ptr.IsFailed())
                 {
                     this._lstResTex[cnt].Reset() ;
                 }

@@ -2002,7 +2002,7 @@ public class GameManager : Singleton<GameManager>
 
         if (spr == null || lblTitle == null || lblSong == null)
         {
-            _enumInitState = InitState.End;
+            _StartMusic(StartState.Effect);
             yield break;
         }
 

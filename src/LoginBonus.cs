@@ -38,7 +38,7 @@ public class LoginBonus : DialogBase
 		}
 
 		switch(pos){
-		case DialogButtonPosition.Left:
+		case DialogButtonPosition.Center:
 			CloseDialog();
 			break;
 		}

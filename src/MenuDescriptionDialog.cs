@@ -48,7 +48,7 @@ public class MenuDescriptionDialog : DialogBase
 	{
 		switch (pos)
 		{
-			case DialogButtonPosition.Left:
+			case DialogButtonPosition.Center:
 				this.CloseDialog();
 				break;
 		}

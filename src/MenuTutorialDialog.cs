@@ -87,7 +87,7 @@ public class MenuTutorialDialog : DialogBase
 	{
 		switch (pos)
 		{
-		case DialogButtonPosition.Left:
+		case DialogButtonPosition.Center:
 			this.CloseDialog();
 			break;
 		}

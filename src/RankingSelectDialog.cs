@@ -26,7 +26,7 @@ public class RankingSelectDialog : DialogBase
 
         switch (pos)
         {
-            case DialogButtonPosition.Left:
+            case DialogButtonPosition.Center:
                 CloseDialog();
                 break;
         }

@@ -613,6 +613,7 @@ public class ScoreManager
         }
 
         _intCombCount = 0;
+        _intCombCountMax = 0;
         _intTotalScore = 0;
 
         _fltTensionGauge = GameParam.TENSION_GAUGE_DEFAULT;

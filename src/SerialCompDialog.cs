@@ -35,7 +35,7 @@ public class SerialCompDialog : DialogBase
 	protected override void onButtonClick (GameObject obj, DialogButtonPosition pos)
 	{
 		switch(pos){
-		case DialogButtonPosition.Left:
+		case DialogButtonPosition.Center:
 			CloseDialog ();
 			break;
 		}

@@ -290,9 +290,9 @@ public class UserCharacterEquipmentData : BaseEquipData
 		data.id_unit_costume	= 1;
 		data.cid				= 1;
 		data.id_parts_0			= -1;
-		data.id_parts_0			= -1;
-		data.id_parts_0			= -1;
-		data.id_parts_0			= -1;
+		data.id_parts_1			= -1;
+		data.id_parts_2			= -1;
+		data.id_parts_3			= -1;
 		tutorialEquipData[data.cid]	= data;
 		
 		return tutorialEquipData;

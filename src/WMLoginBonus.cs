@@ -40,7 +40,7 @@ public class WMLoginBonus : DialogBase
 		}
 
 		switch(pos){
-		case DialogButtonPosition.Left:
+		case DialogButtonPosition.Center:
 			CloseDialog();
 			break;
 		}

@@ -111,6 +111,7 @@ public partial class GameServer : IDisposable
 	public GameServer Start()
 	{
 		Directory.CreateDirectory(ResourceFolder);
+		loadState();
 		if (BuildResources) SmileBuilder.BuildAll(ResourceFolder);
 		Master = Master.Load(Path.Combine(ResourceFolder, "50", "00", "md_001.smile"));
 		if (ResourceIndex == null) ResourceIndex = readResourceIndex(Path.Combine(ResourceFolder, "02", "00", "dd_001.smile"));
@@ -307,6 +308,7 @@ public partial class GameServer : IDisposable
 			ApiCrypto.ReplyKey(type, replyIv48, envelope.S("uid"), tail.Length > 0, out key, out iv);
 			string cookie = "c=" + ApiCrypto.Hex(replyIv48) + ApiCrypto.Md5Hex(replyPlain) + (call.Tail ?? "") + "; Path=/";
 			respond(ctx, 200, "application/octet-stream", Encoding.UTF8.GetBytes(ApiCrypto.Encrypt(replyPlain, key, iv)), cookie);
+			saveState();
 		}
 	}
 

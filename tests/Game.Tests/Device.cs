@@ -13,7 +13,7 @@ using Xunit;
 
 public static class Device
 {
-	static readonly string[] Fresh = { "Game", "UnityEngine", "Plugins", "Game.Tests" };
+	static readonly string[] Fresh = { "Game", "UnityEngine", "Plugins", "Start", "Game.Tests" };
 
 	sealed class Context : AssemblyLoadContext
 	{
@@ -51,7 +51,11 @@ public static class Device
 		finally { context.Unload(); }
 	}
 
-	static void Boot(string dataFolder) { EngineHost.Start(dataFolder); }
+	static void Boot(string dataFolder)
+	{
+		_ = Backend.Server;
+		EngineHost.Start(dataFolder);
+	}
 
 	static void Copy(object from, object to)
 	{
