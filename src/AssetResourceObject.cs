@@ -236,6 +236,7 @@ public class AssetResourceObject : ResourceObject {
 	public override void OnClose()
 	{
 		base.OnClose();
+		_blnConstructed = false;
 		
 		// When closing, a request that is still running is kept; only a finished one is released.
 		if( _wwwFile != null && _wwwFile.isDone ){

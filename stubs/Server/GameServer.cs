@@ -81,6 +81,8 @@ public partial class GameServer : IDisposable
 	{
 		lock (gate) { failCount = count; failStatus = status; }
 	}
+	/// <summary>How many of the failures that FailNextRequests asked for are still to come.</summary>
+	public int FailuresLeft { get { lock (gate) { return failCount; } } }
 
 	public Player FindPlayer(string uid) { lock (gate) { Player p; return uid != null && players.TryGetValue(uid, out p) ? p : null; } }
 	public IList<Player> Players { get { lock (gate) { return players.Values.ToList(); } } }

@@ -134,7 +134,7 @@ namespace UnityEngine
 
         public AudioClip audioClip => _clip ??= isDone ? AudioClip.FromData(AssetName, _bytes) : null;
 
-        /// <summary>The downloaded bytes as a bundle whose main asset is a TextAsset of them.</summary>
+        /// <summary>The downloaded bytes as a bundle whose main asset is an AudioClip of sound data, else a TextAsset of them.</summary>
         public AssetBundle assetBundle
         {
             get
@@ -194,7 +194,9 @@ namespace UnityEngine
         internal AssetBundle(string name, byte[] bytes)
         {
             this.name = name;
-            _main = new TextAsset(bytes) { name = name };
+            // A bundle of sound data (WAV or Ogg) holds an AudioClip, as the game's sound bundles do.
+            bool sound = bytes != null && bytes.Length >= 4 && (Encoding.ASCII.GetString(bytes, 0, 4) == "RIFF" || Encoding.ASCII.GetString(bytes, 0, 4) == "OggS");
+            _main = sound ? AudioClip.FromData(name, bytes) : new TextAsset(bytes) { name = name };
         }
 
         public Object mainAsset => _main;

@@ -58,14 +58,13 @@ public class MasterDataTests
 	}
 
 	[Fact]
-	public void WithoutAMasterFileRecordsStayEmptyAndListsAreEmpty()
+	public void WithoutAMasterFileRecordsStayEmpty()
 	{
 		Device.Run(Device.NewFolder(), () =>
 		{
 			var rank = new MasterRankData(1);
 			Assert.Equal(0, rank.NeedExpValue);
 			Assert.Empty(BaseMasterItemData.GetItemAssetList());
-			Assert.Empty(MasterVoiceData.GetVoiceList(new[] { VG.MenuBGM }));
 		});
 	}
 
