@@ -426,7 +426,9 @@ public partial class GameServer
 		foreach (int n in numbers) {
 			var mail = p.Mails.FirstOrDefault(m => m.I("no_mail") == n);
 			if (mail == null) continue;
-			if (status == 2 && mail.I("flag_state") <= 1) {
+			// Read (2) or kept (3) from new or unread: MailDialog checks the item can be taken before
+			// either, and shows a kept mail as read (UserMailData.IsRead).
+			if ((status == 2 || status == 3) && mail.I("flag_state") <= 1) {
 				var m = Master.MailRow(mail.I("id_mail"));
 				if (m != null && m.I("num") > 0) grant(c, m.I("cid"), m.I("pid"), m.I("id_item"), m.I("num"));
 				mail["read_date"] = c.Now;
@@ -722,13 +724,17 @@ public partial class GameServer
 		}
 	}
 
+	/// <summary>317: a friend (20..22) becomes a friend (21) or favourite (22); a follower (10, 11) is only marked seen (11),
+	/// as FriendList.clickFriend sends on opening a new follower.</summary>
 	void friendFavorite(Call c, List<string> targets, int state)
 	{
 		var p = c.P;
 		Rec f;
-		if (targets.Any(t => !p.Friends.TryGetValue(t, out f) || f.I("state_friend") < 20 || f.I("state_friend") > 22)) { c.Error(31701, "not a friend"); return; }
+		Func<string, bool> fits = t => p.Friends.TryGetValue(t, out f) && (state == 11 ? f.I("state_friend") == 10 || f.I("state_friend") == 11
+			: (state == 21 || state == 22) && f.I("state_friend") >= 20 && f.I("state_friend") <= 22);
+		if (!targets.All(fits)) { c.Error(31701, "not a friend"); return; }
 		foreach (string t in targets) {
-			setFriend(p, t, state == 22 ? 22 : 21, c.Now);
+			setFriend(p, t, state, c.Now);
 			c.Out.Add(p.FriendEntry(t, FindPlayerLocked(t)));
 		}
 	}

@@ -47,6 +47,34 @@ public class HomeTests
 		Assert.Equal(0, serverMails);
 	}
 
+	// MailDialog's centre button keeps a new mail (after checking its item can be taken, as for
+	// receiving) and shows it as read; pressed again it makes the kept mail read.
+	[Fact]
+	public void KeepingANewMailReceivesItsPresentOnce()
+	{
+		bool kept = false, unreadAfterKeep = true;
+		int onKeep = 0, onUnkeep = -1;
+		Device.Run(Device.NewFolder(), () =>
+		{
+			Backend.Login("Keeper");
+			Backend.Server.AddMail(Backend.Uid, 2);	// 5 crystals
+			Backend.Call(done => Connect212ReceiveInfoMail.StartConnection(done));
+			UserMailData mails = DataManager.GetUserMailData();
+			int no = mails.GetList()[0].NoMail, crystals = DataManager.GetUserStatusData().PossessionCrystalSum;
+			Backend.Call(done => Connect301UpdateMailStatus.StartConnection(new[] { no }, (int)ContentData.EnumMailStatusFlag.StatusKeep, done));
+			kept = ConnectErrorCheckUtility.Check302Error() && mails.GetMail(no).IsKeep && mails.GetMail(no).IsRead;	// MailDialog.mailCallback
+			unreadAfterKeep = mails.GetUnreadDataNum() > 0;
+			onKeep = DataManager.GetUserStatusData().PossessionCrystalSum - crystals;
+			crystals = DataManager.GetUserStatusData().PossessionCrystalSum;
+			Backend.Call(done => Connect301UpdateMailStatus.StartConnection(new[] { no }, Read, done));
+			onUnkeep = DataManager.GetUserStatusData().PossessionCrystalSum - crystals;
+		});
+		Assert.True(kept);
+		Assert.False(unreadAfterKeep);
+		Assert.Equal(5, onKeep);
+		Assert.Equal(0, onUnkeep);
+	}
+
 	[Fact]
 	public void AStaminaPresentWhileStaminaIsFullIsRefusedAndStaysUnread()
 	{

@@ -1,6 +1,7 @@
 // Stand-in for Unity's engine (UnityEngine): Time (a fixed step a frame), Application (paths below
 // the host's data folder, platform Android, LoadLevel), PlayerPrefs (kept in a file of the data
-// folder), Resources (a missing asset loads as a blank placeholder), Debug (to the console) and the
+// folder), Resources (a missing asset loads as a blank placeholder,
+// unless the host provides one), Debug (to the console) and the
 // script attributes. Written from the game's callers.
 using System;
 using System.Collections.Generic;
@@ -126,15 +127,24 @@ namespace UnityEngine
 	public sealed class Resources
 	{
 		static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+		static readonly Dictionary<string, Object> s_Provided = new Dictionary<string, Object>();
 
-		internal static void Reset() { s_Loaded.Clear(); }
+		internal static void Reset() { s_Loaded.Clear(); s_Provided.Clear(); }
+
+		// Host: the asset at a path, as the art would hold it (a sound clip of some length, say); a
+		// load of that path, untyped or of a type the asset is, then gives it.
+		public static void Provide(string path, Object asset) { s_Provided[path] = asset; }
 
 		// The assets are art that isn't here: each loads as a blank placeholder named after the last
 		// part of its path, a GameObject for an untyped load, the asked type for a typed one.
-		public static Object Load(string path) { return Load(path, typeof(GameObject)); }
+		public static Object Load(string path)
+		{
+			return s_Provided.TryGetValue(path, out Object given) && given != null ? given : Load(path, typeof(GameObject));
+		}
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
+			if (s_Provided.TryGetValue(path, out Object provided) && provided != null && systemTypeInstance.IsInstanceOfType(provided)) return provided;
 			string key = systemTypeInstance.FullName + ":" + path;
 			if (s_Loaded.TryGetValue(key, out Object found) && found != null) return found;
 			string name = path.Substring(path.LastIndexOf('/') + 1);
