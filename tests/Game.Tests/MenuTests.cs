@@ -18,17 +18,7 @@ public class MenuTests
 	internal static SceneChanger CreateMenuScene()
 	{
 		new GameObject("Camera2D");
-		GameObject fade = new GameObject("MenuSceneFadeManager");
-		Animation clips = Child(fade, "MenuSceneFade", typeof(Animation)).GetComponent<Animation>();
-		clips.AddClip(new AnimationClip { length = 0.3f }, "FadeOutAllAlpha");
-		clips.AddClip(new AnimationClip { length = 0.3f }, "FadeInAllAlpha");
-		GameObject pnl = Child(clips.gameObject, "PnlFade");
-		GameObject anim = Child(pnl, "RootAnimFade");
-		foreach (string s in new[] { "SprFadeLeft", "SprFadeCenter", "SprFadeRight" }) Child(anim, s, typeof(UISprite));
-		Child(Child(pnl, "RootCircleFade"), "TxuFade", typeof(UITexture)).GetComponent<UITexture>().material = new Material((Shader)null);
-		Child(Child(pnl, "RootSquare"), "TxuSquare", typeof(UITexture)).GetComponent<UITexture>().material = new Material((Shader)null);
-		fade.AddComponent<MenuSceneFadeManager>();
-
+		CreateFade();
 		GameObject root = new GameObject("MenuStatusSetting");
 		GameObject menu = Child(Child(root, "RootFooter"), "Menu");
 		for (int i = 0; i < 6; i++) Child(menu, "SprMenu" + i, typeof(UISprite), typeof(Collider2D), typeof(CustomButton));
@@ -41,6 +31,21 @@ public class MenuTests
 		Child(Child(status, "SprHeaderNextStamina"), "LblStatusStaminaTime", typeof(UILabel));
 		root.AddComponent<MenuStatusSetting>();
 		return menu.AddComponent<SceneChanger>();
+	}
+
+	// MenuSceneFadeManager as the menu and game scenes hold it, with its fade's panels.
+	internal static void CreateFade()
+	{
+		GameObject fade = new GameObject("MenuSceneFadeManager");
+		Animation clips = Child(fade, "MenuSceneFade", typeof(Animation)).GetComponent<Animation>();
+		clips.AddClip(new AnimationClip { length = 0.3f }, "FadeOutAllAlpha");
+		clips.AddClip(new AnimationClip { length = 0.3f }, "FadeInAllAlpha");
+		GameObject pnl = Child(clips.gameObject, "PnlFade");
+		GameObject anim = Child(pnl, "RootAnimFade");
+		foreach (string s in new[] { "SprFadeLeft", "SprFadeCenter", "SprFadeRight" }) Child(anim, s, typeof(UISprite));
+		Child(Child(pnl, "RootCircleFade"), "TxuFade", typeof(UITexture)).GetComponent<UITexture>().material = new Material((Shader)null);
+		Child(Child(pnl, "RootSquare"), "TxuSquare", typeof(UITexture)).GetComponent<UITexture>().material = new Material((Shader)null);
+		fade.AddComponent<MenuSceneFadeManager>();
 	}
 
 	// The page prefab under the menu's root, and which tab is selected (its collider off).

@@ -43,11 +43,11 @@ public class SoundTests
 		{
 			WrapPPrefs.SetInt(EnumSetting.BGM, 1);	// a stored 1 is off, as SettingDialog saves it
 			WrapPPrefs.SetInt(EnumSetting.VOICE, 0);
+			Resources.Provide("SE/decided", AudioClip.Create("decided", 4000, 1, 8000, false));	// the built-in SE
 			Backend.Login("Sound", 2);
 			PutSound("11/02/ac_2003", 0.5f);		// the title voice of member 2
 			PutSound("11/00/01/s_101", 3f);			// the story BGM
-			// The sound prefab holds a SoundObject.
-			((GameObject)Resources.Load("Prefabs/Menu/SoundObject")).AddComponent<SoundObject>();
+			PrefabParts.Prefab("Prefabs/Menu/SoundObject", typeof(SoundObject));	// the sound prefab
 			GameObject page = new GameObject("Page");
 
 			SoundUtility.ExecVoice(page.transform, ContentData.EnumVoiceGroup.Title, 2);
@@ -60,7 +60,6 @@ public class SoundTests
 			Singleton<SoundManager>.Instance.SetEnableBGM(true);
 			onVolume = Source(0).volume;
 
-			Singleton<SoundManager>.Instance.AddSE(AudioClip.Create("decided", 4000, 1, 8000, false));
 			SoundManager.PlayDecidedStatic();
 			se = Source(1).isPlaying;
 		});
@@ -75,12 +74,13 @@ public class SoundTests
 		{
 			WrapPPrefs.SetInt(EnumSetting.VOICE, 1);
 			WrapPPrefs.SetInt(EnumSetting.SE, 1);
+			Resources.Provide("SE/decided", AudioClip.Create("decided", 4000, 1, 8000, false));
 			TitleSequence.CreateSceneObjects();
-			((GameObject)Resources.Load("Prefabs/Menu/SoundObject")).AddComponent<SoundObject>();
+			PrefabParts.Prefab("Prefabs/Menu/SoundObject", typeof(SoundObject));
 			GameObject page = new GameObject("Page");
 			SoundUtility.ExecVoice(page.transform, ContentData.EnumVoiceGroup.Title, 2);
-			quietVoice = !EngineHost.RunUntil(() => Singleton<SoundManager>.Instance.BlnVoicePlaying, 120);
-			Singleton<SoundManager>.Instance.AddSE(AudioClip.Create("decided", 4000, 1, 8000, false));
+			quietVoice = EngineHost.RunUntil(() => ResourceManager.Instance.FindResource("11/02/ac_2003") is AssetBundleResourceObject v && v.IsConstructed(), 120)
+				&& !Singleton<SoundManager>.Instance.BlnVoicePlaying;
 			SoundManager.PlayDecidedStatic();
 			quietSe = !Source(1).isPlaying;
 		});

@@ -39,6 +39,9 @@ public class UISlider : MonoBehaviour
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	float mValue = 1f;
 
+	/// <summary>As NGUI's progress bar does, runs onChange once when it starts.</summary>
+	void Start() { EventDelegate.Execute(onChange); }
+
 	/// <summary>0..1; a change runs onChange.</summary>
 	public float value
 	{

@@ -82,7 +82,8 @@ public class UILabel : UIWidget
 public class UISprite : UIWidget
 {
 	public UIAtlas atlas;
-	public string spriteName;
+	// Empty, not null, when unset: the engine's serialization gives a widget's string fields "".
+	public string spriteName = "";
 	float mFill = 1f;
 	public float fillAmount { get { return mFill; } set { mFill = Mathf.Clamp01(value); } }
 }
