@@ -239,7 +239,6 @@ public partial class GameServer : IDisposable
 	}
 
 	/// <summary>Files uploaded to the bucket, by key.</summary>
-	public byte[] BucketFile(string key) { byte[] d; return bucket.TryGetValue(key, out d) ? d : null; }
 
 	// ---- API ----
 

@@ -99,12 +99,6 @@ namespace UnityEngine
         public IEnumerator GetEnumerator() => States.ToArray().GetEnumerator();
     }
 
-    public static class AnimationSampling
-    {
-        /// <summary>GameObject.SampleAnimation: poses the object at a time of a clip; nothing to pose here.</summary>
-        public static void SampleAnimation(this GameObject go, AnimationClip clip, float time) { }
-    }
-
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips = new AnimationClip[0];

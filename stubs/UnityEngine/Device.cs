@@ -48,18 +48,14 @@ namespace UnityEngine
     public static class Input
     {
         static Touch[] _touches = new Touch[0];
-        static readonly bool[] _down = new bool[3];
 
         /// <summary>Host: the touches of the coming frames (until set again).</summary>
         public static void SetTouches(params Touch[] t) { _touches = t ?? new Touch[0]; }
-        /// <summary>Host: press state of a mouse button for GetMouseButtonDown (until set again).</summary>
-        public static void SetMouseButtonDown(int button, bool down) { _down[button] = down; }
 
         public static int touchCount => _touches.Length;
         public static Touch[] touches => (Touch[])_touches.Clone();
-        public static Touch GetTouch(int i) => _touches[i];
-        public static Vector3 mousePosition { get; set; }
-        public static bool GetMouseButtonDown(int button) => button >= 0 && button < _down.Length && _down[button];
+        public static Vector3 mousePosition => Vector3.zero;
+        public static bool GetMouseButtonDown(int button) => false;
     }
 
     public static class Profiler

@@ -140,12 +140,6 @@ public static class NGUIText
 
 	/// <summary>Alpha as the two hex digits of a [aa] symbol.</summary>
 	public static string EncodeAlpha(float a) { return Mathf.Clamp(Mathf.RoundToInt(a * 255f), 0, 255).ToString("X2"); }
-
-	/// <summary>Colour as the six hex digits of a [rrggbb] symbol.</summary>
-	public static string EncodeColor(Color c)
-	{
-		return EncodeAlpha(c.r) + EncodeAlpha(c.g) + EncodeAlpha(c.b);
-	}
 }
 
 public static class NGUITools

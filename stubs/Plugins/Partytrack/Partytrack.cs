@@ -9,9 +9,6 @@ public static class Partytrack
 	static readonly List<string> sent = new List<string>();
 	public static IReadOnlyList<string> Sent => sent;
 
-	/// <summary>Test-only: forget the calls kept so far.</summary>
-	public static void TestClear() => sent.Clear();
-
 	public static void start(int appId, string appKey) => sent.Add("start " + appId + " " + appKey);
 	public static void openDebugInfo() => sent.Add("openDebugInfo");
 	public static void sendEvent(int eventId) => sent.Add("sendEvent " + eventId);

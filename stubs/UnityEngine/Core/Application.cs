@@ -50,17 +50,14 @@ namespace UnityEngine
 		public static string dataPath { get { return Folder("data"); } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static string loadedLevelName { get; private set; } = "";
 		public static string lastOpenedURL { get; private set; }
-		public static bool quitRequested { get; private set; }
 
 		internal static void Reset()
 		{
 			loadedLevelName = "";
 			lastOpenedURL = null;
-			quitRequested = false;
 		}
 		public static void LoadLevel(string name)
 		{
@@ -76,7 +73,6 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			Debug.Log("Quit");
-			quitRequested = true;
 		}
 	}
 
@@ -103,7 +99,6 @@ namespace UnityEngine
 		}
 		public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (s_Values.Remove(key)) Save(); }
-		public static void DeleteAll() { s_Values.Clear(); Save(); }
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
@@ -168,7 +163,6 @@ namespace UnityEngine
 
 	public sealed class Debug
 	{
-		public static bool isDebugBuild { get { return false; } }
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }

@@ -26,7 +26,6 @@ namespace UnityEngine
 		public override bool Equals(object other) { return other is Object o ? this == o : other == null && m_Destroyed; }
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
-		public int GetInstanceID() { return GetHashCode(); }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t)
@@ -91,13 +90,6 @@ namespace UnityEngine
 			Object o = Instantiate(original);
 			Transform t = o is GameObject ? ((GameObject)o).transform : (o as Component)?.transform;
 			if (t != null) { t.position = position; t.rotation = rotation; }
-			return o;
-		}
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			Object o = Instantiate(original);
-			Transform t = o is GameObject ? ((GameObject)o).transform : (o as Component)?.transform;
-			if (t != null) t.SetParent(parent, false);
 			return o;
 		}
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
