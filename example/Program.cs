@@ -25,6 +25,8 @@ static class Program
 			EngineHost.Start(Path.Combine(folder, "device"));
 			TitleSequence.CreateSceneObjects();
 			if (!TitleSequence.CheckInfo()) return Fail("the title's login and download did not finish");
+			if (!TitleSequence.Opening()) return Fail("the opening movie and music did not load");
+			Console.WriteLine("opening:  " + Singleton<SoundManager>.Instance.GetComponents<AudioSource>()[0].clip.name);
 			if (!TitleSequence.HasAccount) {
 				Console.WriteLine("new player: " + name);
 				if (!TitleSequence.NewPlayer(name, 1, LiveRank.A)) return Fail("the new player was not registered");

@@ -1,8 +1,9 @@
 // The host's part of the title scene. In the game the engine loads the title scene, whose objects
 // (Title, DontDestroyLoader, launch) start it; the scenes are art and aren't here, so this creates
 // in code what the scene holds and runs the title's server sequence through the public pieces that
-// Title's private steps call (Title.Start, checkInfo, fileDonwloadMain, downloadFileToRetry), and
-// the new player's registration at the tutorial's end (TutorialResultMenu, NameChangeDialog).
+// Title's private steps call (Title.Start, checkInfo, fileDonwloadMain, downloadFileToRetry,
+// openingDownload), and the new player's registration at the tutorial's end (TutorialResultMenu,
+// NameChangeDialog).
 using System;
 using System.Data;
 using PlayerPrefsWrapper;
@@ -56,6 +57,22 @@ public static class TitleSequence
 			FileDownloadUtility.UpdateDownloadFlag(file);
 		}
 		return true;
+	}
+
+	// Title.openingDownload and setOpeningAudio: the opening movie is fetched unless it is LOCAL, then
+	// the opening music loads through the ResourceManager and fades in, where the movie would start.
+	public static bool Opening()
+	{
+		if (FileDownloadUtility.CheckFileExistAndHash(ContentData.FILENAME_OPENINGMOVIE) != FileDownloadUtility.FILE_STATUS.LOCAL
+			&& !Download(ContentData.FILENAME_OPENINGMOVIE)) return false;
+		TResourceAutoPtr<AssetBundleResourceObject> music = new TResourceAutoPtr<AssetBundleResourceObject>();
+		AudioClip clip = null;
+		bool loaded = Wait(done => music.Reset(Singleton<ResourceManager>.Instance.CreateResourceObject<AssetBundleResourceObject>(ContentData.FILENAME_OPENINGMUSIC, o => {
+			AssetResourceObject a = o as AssetResourceObject;
+			if (!o.IsFailed() && a != null) clip = a.GetAssetBundle().mainAsset as AudioClip;
+			done();
+		})));
+		return loaded && clip != null && Wait(done => Singleton<SoundManager>.Instance.ChangeToFade(clip, false, done, 0.0f));
 	}
 
 	// Title.downloadFileToRetry: up to three tries, one second apart.

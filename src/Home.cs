@@ -246,6 +246,7 @@ public class Home : MonoBehaviour {
 	}
 	
 	public void ClickMember(){//メンバーストーリー
+		setMail(ContentData.EnumMailType.MAIL);
 	}
 	
 	public void ClickAllReceive(){

@@ -35,7 +35,7 @@ INSERT INTO master_costume
         'Costume ' || (c.cid * 10 + p.column1), 'A costume part.', 3, 1
  FROM master_character c, (VALUES (1), (2), (3), (4)) p, (VALUES (1), (2), (3)) l;
 
--- Goods, pid 11..14.
+-- Goods, pid 11..14; cid 0 pid 0 are the currencies (DataUtility.GetItemDataType), named for notices and mails.
 --  id_item 0 for cid 0: "no goods" (UserItemData.GetItem placeholder), rare 0 so the tutorial never draws it.
 --  id_item cid*100+pid for cid 1..6, level 1: pid 11 and 12 rare 1, pid 13 rare 2, pid 14 rare 3.
 CREATE TABLE master_goods (cid INTEGER, pid INTEGER, id_item INTEGER, level_item INTEGER, value_parameter INTEGER, rare INTEGER, value_sell INTEGER, point_up_value INTEGER, consumption_smile INTEGER, name TEXT, description TEXT, level_max INTEGER, id_level_pattern INTEGER, PRIMARY KEY (cid, pid, id_item, level_item));
@@ -43,7 +43,10 @@ INSERT INTO master_goods VALUES
  (0, 11, 0, 1, 0, 0, 0, 0, 0, 'None', 'Nothing equipped.', 1, 2),
  (0, 12, 0, 1, 0, 0, 0, 0, 0, 'None', 'Nothing equipped.', 1, 2),
  (0, 13, 0, 1, 0, 0, 0, 0, 0, 'None', 'Nothing equipped.', 1, 2),
- (0, 14, 0, 1, 0, 0, 0, 0, 0, 'None', 'Nothing equipped.', 1, 2);
+ (0, 14, 0, 1, 0, 0, 0, 0, 0, 'None', 'Nothing equipped.', 1, 2),
+ (0, 0, 0, 1, 0, 0, 0, 0, 0, 'Stamina', 'Stamina.', 1, 2),
+ (0, 0, 1, 1, 0, 0, 0, 0, 0, 'Smile Heart', 'Smile hearts.', 1, 2),
+ (0, 0, 2, 1, 0, 0, 0, 0, 0, 'Crystal', 'Crystals.', 1, 2);
 INSERT INTO master_goods
  SELECT c.cid, p.column1, c.cid * 100 + p.column1, 1, 20 * p.column2, p.column2, 30 * p.column2, 10, 100,
         'Goods ' || (c.cid * 100 + p.column1), 'A fan goods item.', 1, 2

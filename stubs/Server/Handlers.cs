@@ -239,7 +239,8 @@ public partial class GameServer
 		}
 		if (p.WeekReward > 0) {
 			int num = 1000 * p.WeekReward;
-			grant(c, 0, 0, 1, num);
+			// WMLoginBonus: the reward waits in the news, received with 302.
+			addInfo(p, "Weekly challenge reward", "Last week's reward: $item$.", 0, 0, 1, num, true);
 			c.Out.Add(new Rec { ["type"] = 127, ["cid"] = 0, ["pid"] = 0, ["id_item"] = 1, ["num"] = num, ["no_class"] = p.WeekReward });
 			p.WeekReward = 0;
 		}

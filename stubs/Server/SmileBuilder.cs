@@ -1,4 +1,5 @@
-// Stands in for the game's resource pipeline that produced the downloadable databases: builds the .smile SQLite files from src/Data/*.sql.
+// Stands in for the game's resource pipeline that produced the downloadable databases: builds the .smile SQLite files from src/Data/*.sql,
+// and blank placeholders for the opening's movie and music (art that isn't here).
 using System;
 using System.IO;
 using System.Security.Cryptography;
@@ -49,6 +50,25 @@ public static class SmileBuilder
 		Build(Path.Combine(SqlFolder, "dd_001.sql"), list);
 		Run(list, false, "UPDATE master_download_list SET file_hash = $hash WHERE file_path = $path",
 			cmd => { cmd.Parameters.AddWithValue("$hash", hash); cmd.Parameters.AddWithValue("$path", MasterPath); });
+
+		// ContentData.FILENAME_OPENINGMOVIE and FILENAME_OPENINGMUSIC: a blank movie of one zero byte
+		// (WWWManager takes an empty reply for an error), and a sound bundle of one silent second.
+		Directory.CreateDirectory(Path.Combine(root, "13", "00"));
+		Directory.CreateDirectory(Path.Combine(root, "13", "01"));
+		File.WriteAllBytes(Path.Combine(root, "13", "00", "op_001.smile"), new byte[1]);
+		File.WriteAllBytes(Path.Combine(root, "13", "01", "op_001.smile"), SilentWav(1f));
+	}
+
+	/// <summary>A mono 16-bit WAV of silence, 8000 samples a second.</summary>
+	public static byte[] SilentWav(float seconds)
+	{
+		int rate = 8000, n = (int)(rate * seconds);
+		var m = new MemoryStream();
+		var w = new BinaryWriter(m);
+		w.Write("RIFF".ToCharArray()); w.Write(36 + n * 2); w.Write("WAVE".ToCharArray());
+		w.Write("fmt ".ToCharArray()); w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(rate); w.Write(rate * 2); w.Write((short)2); w.Write((short)16);
+		w.Write("data".ToCharArray()); w.Write(n * 2); w.Write(new byte[n * 2]);
+		return m.ToArray();
 	}
 
 	static void Run(string smilePath, bool fresh, string sql, Action<SqliteCommand> bind)

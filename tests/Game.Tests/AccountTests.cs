@@ -9,7 +9,7 @@ using Xunit;
 public class AccountTests
 {
 	[Fact]
-	public void TheTitleLogsInDownloadsSendsAPendingReceiptAndGoesToTheMenu()
+	public void TheTitleLogsInDownloadsSendsAPendingReceiptPlaysTheOpeningAndGoesToTheMenu()
 	{
 		string dir = Device.NewFolder(), uid = null;
 		Device.Run(dir, () =>
@@ -21,7 +21,7 @@ public class AccountTests
 			AccountUtility.SetKey("crystal0001|120|" + DataManager.GetUserAccountData() + "|order-start");
 		});
 		int before = Backend.Server.Requests.Count, crystals = 0, pack = 0;
-		bool launched = false, filesThere = false, managersKept = false, sceneLeft = false;
+		bool launched = false, filesThere = false, opening = false, managersKept = false, sceneLeft = false;
 		string level = null;
 		Device.Run(dir, () =>
 		{
@@ -31,6 +31,7 @@ public class AccountTests
 			filesThere = File.Exists(Application.persistentDataPath + "/50/00/md_001.smile") && FileDownloadUtility.BlnCheckVersion();
 			crystals = DataManager.GetUserStatusData().PossessionCrystalCharge;
 			pack = Soomla.Store.CrystalStoreAsset.GetCrystalCount(0, Soomla.Store.CrystalStoreAsset.CRYSTAL_TYPE.CHARGE);
+			opening = TitleSequence.Opening() && File.Exists(ResourceManager.GetLocalPath(ContentData.FILENAME_OPENINGMOVIE + ContentData.FILENAME_EXTENSION));
 			Application.LoadLevel("MenuScene");
 			EngineHost.Step();
 			level = Application.loadedLevelName;
@@ -41,6 +42,7 @@ public class AccountTests
 		Assert.Equal(new[] { 101, 201, 355 }, Backend.Server.Requests.Skip(before).ToArray());
 		Assert.True(filesThere);
 		Assert.Equal(pack, crystals);
+		Assert.True(opening);
 		Assert.Equal("MenuScene", level);
 		Assert.True(managersKept);
 		Assert.True(sceneLeft);

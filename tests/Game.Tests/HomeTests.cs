@@ -1,6 +1,8 @@
 // J6: the home screen's mail box (212, 301, 302), events (205, 320) and ranking entry (203, 303).
 using System.Linq;
+using UnityEngine;
 using Xunit;
+using static PrefabParts;
 
 public class HomeTests
 {
@@ -45,6 +47,81 @@ public class HomeTests
 		Assert.Equal(8, gained);
 		Assert.Equal(0, mailLeft);
 		Assert.Equal(0, serverMails);
+	}
+
+	// What the home page's prefab holds for Home's Start and mail page, and the mail row and mail
+	// dialog prefabs.
+	static void CreateHomePrefabs()
+	{
+		const string home = "ScenePrefabs/PrefabHome", row = "Prefabs/Home/Mail", dialog = "Prefabs/Home/MailDialog";
+		Dialogs();
+		Prefab(home, typeof(Home));
+		Part(home, "RootMain/SrvView", typeof(UIPanel));
+		Part(home, "RootMain/SrvView/TexThumbnail", typeof(UITexture));
+		foreach (string s in new[] { "SprDefaultThumbnail", "SprBgHome" }) Part(home, "RootMain/SrvView/" + s, typeof(UISprite));
+		Part(home, "RootMain/PnlMail/SprMailNoRead");
+		foreach (string side in new[] { "RootLeft", "RootRight" })
+			foreach (string s in new[] { "SprL", "SprM", "SprS" }) Part(home, "RootMain/PnlCircle/" + side + "/" + s, typeof(UISprite));
+		Part(home, "RootEvent");
+		Part(home, "RootRanking");
+		Part(home, "RootMail/SrvMail", typeof(UIPanel), typeof(UIScrollView));
+		Part(home, "RootMail/SrvMail/GrdMail", typeof(UIGrid));
+		Part(home, "RootMail/RootNewsFrame");
+		Prefab(row, typeof(Mail));
+		foreach (string s in new[] { "LblTitle", "LblDate", "LblDesc" }) Part(row, s, typeof(UILabel));
+		foreach (string s in new[] { "SprGenre", "SprStatus" }) Part(row, s, typeof(UISprite));
+		Part(row, "SprDetail", typeof(UISprite), typeof(CustomButton));
+		Prefab(dialog, typeof(MailDialog));
+		Part(dialog, "SrvMail", typeof(UIPanel), typeof(UIScrollView));
+		Part(dialog, "SrvMail/TblBody", typeof(UITable));
+		foreach (string s in new[] { "LblTitle", "LblDate" }) Part(dialog, "SrvMail/" + s, typeof(UILabel));
+		Part(dialog, "SrvMail/SprGenre", typeof(UISprite));
+		Part("Prefabs/Home/DetailLabel", "LblDesc", typeof(UILabel));
+		Prefab("Prefabs/Home/DetailLabel", typeof(DetailLabel));
+		Prefab("Prefabs/Menu/SoundObject", typeof(SoundObject));
+	}
+
+	// The shown rows of the mail page.
+	static Mail[] Rows(Home home)
+	{
+		return home.transform.FindChild("RootMail/SrvMail/GrdMail").GetComponentsInChildren<Mail>().Where(m => m.gameObject.activeSelf).ToArray();
+	}
+
+	[Fact]
+	public void TheNewsTabNamesTheCurrencyAndTheMemberTabOpensAMailWhosePresentIsReceived()
+	{
+		string news = null;
+		int gained = 0;
+		bool read = false, listed = false;
+		Device.Run(Device.NewFolder(), () =>
+		{
+			Backend.Login("Home");
+			Backend.Server.AddMail(Backend.Uid, 2);	// 5 crystals
+			Backend.Server.AddInfo(Backend.Uid, "Gift", "You get $item$.", 0, 0, 2, 5);
+			CreateHomePrefabs();
+			MenuTests.CreateMenuScene();
+			Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<Home>() != null && !ScreenLockAll.IsActive, 600));
+			Home home = Object.FindObjectOfType<Home>();
+			home.ClickMail();
+			Assert.True(EngineHost.RunUntil(() => Rows(home).Length == 1 && !ScreenLockAll.IsActive, 600));
+			news = Rows(home)[0].transform.FindChild("LblDesc").GetComponent<UILabel>().text;
+
+			home.ClickMember();
+			listed = EngineHost.RunUntil(() => Rows(home).Length == 1 && Rows(home)[0]._CustomMail != null && !ScreenLockAll.IsActive, 600);
+			UserMailData mail = Rows(home)[0]._CustomMail;
+			int crystals = DataManager.GetUserStatusData().PossessionCrystalSum;
+			EventDelegate.Execute(Rows(home)[0].transform.FindChild("SprDetail").GetComponent<CustomButton>().onClick);
+			Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<MailDialog>() != null, 120));
+			EngineHost.RunFrames(30);
+			Tap(Object.FindObjectOfType<MailDialog>(), DialogButtonPosition.Right);
+			Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<MailDialog>() == null, 600));
+			gained = DataManager.GetUserStatusData().PossessionCrystalSum - crystals;
+			read = DataManager.GetUserMailData().GetMail(mail.NoMail).IsRead;
+		});
+		Assert.Equal("You get Crystal 5 個.", news);
+		Assert.True(listed);
+		Assert.Equal(5, gained);
+		Assert.True(read);
 	}
 
 	// MailDialog's centre button keeps a new mail (after checking its item can be taken, as for

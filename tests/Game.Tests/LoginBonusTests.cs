@@ -36,7 +36,7 @@ public class LoginBonusTests
 	public void EachNewDayShowsTheBonusDaysWithTodayStampedThenLastWeeksRewardThenGoesOn()
 	{
 		string dir = Device.NewFolder(), uid = null, firstDays = null, nextDays = null, className = null;
-		int firstNum = 0, nextNum = 0, reward = 0, afterFirst = -1, afterNext = -1;
+		int firstNum = 0, nextNum = 0, reward = 0, afterFirst = -1, afterNext = -1, newsNum = 0, received = 0;
 		bool firstDone = false, nextDone = false, weeklyShown = false, sameDayNone = false;
 		Device.Run(dir, () =>
 		{
@@ -87,6 +87,13 @@ public class LoginBonusTests
 				Tap(UnityEngine.Object.FindObjectOfType<WMLoginBonus>(), DialogButtonPosition.Center);
 				EngineHost.RunUntil(() => nextDone, 120);
 				afterNext = DataManager.GetUserLoginBonusData().GetList().Count + (DataManager.GetUserWeekryMissionRemunerationData().IsExistLogin ? 1 : 0);
+
+				// The reward waits in the news (お知らせ) as a smile notice, received with 302.
+				UserInfoData news = DataManager.GetUserInfoData().GetList()[0];
+				newsNum = news.IsItemGenre && news.GetDataType() == ContentData.EnumItemDataType.TypeItemSmileHeart ? news.Num : -1;
+				int smile = DataManager.GetUserStatusData().Possession_smile;
+				Backend.Call(done => Connect302UpdateInfoStatus.StartConnection(new[] { news.IdInfo }, (int)ContentData.EnumMailStatusFlag.StatusRead, done));
+				received = DataManager.GetUserStatusData().Possession_smile - smile;
 			});
 		}
 		finally { server.Clock = clock; }
@@ -103,5 +110,7 @@ public class LoginBonusTests
 		Assert.True(weeklyShown);
 		Assert.True(nextDone);
 		Assert.Equal(0, afterNext);
+		Assert.Equal(2000, newsNum);
+		Assert.Equal(2000, received);
 	}
 }

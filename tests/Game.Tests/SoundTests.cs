@@ -6,25 +6,13 @@ using Xunit;
 
 public class SoundTests
 {
-	// A WAV file of silence, seconds long.
-	static byte[] Wav(float seconds)
-	{
-		int rate = 8000, n = (int)(rate * seconds);
-		MemoryStream m = new MemoryStream();
-		BinaryWriter w = new BinaryWriter(m);
-		w.Write("RIFF".ToCharArray()); w.Write(36 + n * 2); w.Write("WAVE".ToCharArray());
-		w.Write("fmt ".ToCharArray()); w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(rate); w.Write(rate * 2); w.Write((short)2); w.Write((short)16);
-		w.Write("data".ToCharArray()); w.Write(n * 2); w.Write(new byte[n * 2]);
-		return m.ToArray();
-	}
-
 	// A sound bundle as the title's download leaves it: the file on the device and its row in the
 	// download list.
 	internal static void PutSound(string name, float seconds)
 	{
 		string path = ResourceManager.GetLocalPath(name + ContentData.FILENAME_EXTENSION);
 		Directory.CreateDirectory(Path.GetDirectoryName(path));
-		byte[] bytes = Wav(seconds);
+		byte[] bytes = SmileBuilder.SilentWav(seconds);
 		File.WriteAllBytes(path, bytes);
 		string hash = System.Convert.ToHexString(System.Security.Cryptography.MD5.HashData(bytes)).ToLowerInvariant();
 		FileDownloadUtility.ExecDlListSQL("INSERT INTO master_download_list (file_path, file_hash, flag_download, genre_download) VALUES ('" + name + "', '" + hash + "', 1, 0)");
