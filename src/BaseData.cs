@@ -114,17 +114,17 @@ public class BaseData
         	return;
         }
 
-        // Unlike SetField, each cast here unboxes straight to the property type, so a long passed
-        // for an int or short property throws; a null value also throws here for value-type
-        // properties.
+        // Int, short and float values are converted to the property type, so a long passed for an
+        // int or short property is accepted; a null value throws here for long and double
+        // properties and reads as zero for int, short and float.
         if (property.PropertyType == typeof(int)) {
-            property.SetValue(this, (int)value, null);
+            property.SetValue(this, Convert.ToInt32(value), null);
         }
         else if (property.PropertyType == typeof(long)) {
             property.SetValue(this, (long)value, null);
         }
         else if (property.PropertyType == typeof(short)) {
-            property.SetValue(this, (short)value, null);
+            property.SetValue(this, Convert.ToInt16(value), null);
         }
         else if (property.PropertyType == typeof(string)) 
         {
@@ -135,7 +135,7 @@ public class BaseData
             property.SetValue(this, (double)value, null);
         }
         else if (property.PropertyType == typeof(float)) {
-            property.SetValue(this, (float)value, null);
+            property.SetValue(this, Convert.ToSingle(value), null);
         }
     }
 
