@@ -186,13 +186,13 @@ public class BaseMasterItemData : BaseMasterData
 		List<string> list = new List<string>();
 		DataTable table = GetDataTable(ContentData.SqlStrings.StrSelectMasterMaxItemId);
 		if(table != null && table.Rows.Count > 0){
-			// Samples one id every 25 up to the maximum. Example: a maximum of 130 gives 6 ids (0,
-			// 25, ..., 125) and the bundles t_001, t_003, t_006, t_008, t_011, t_013.
-			int maxIndex = (int)table.Rows[0]["id_item"] / 25;
+			// Samples one id every 10 up to the maximum. Example: a maximum of 130 gives 14 ids (0,
+			// 10, ..., 130) and the bundles t_001 through t_014.
+			int maxIndex = (int)table.Rows[0]["id_item"] / 10;
 			int loop = maxIndex + 1;
 			for(int i=0; i<loop; i++){
 				BaseMasterItemData prm = new BaseMasterItemData();
-				prm.id_item = i * 25;
+				prm.id_item = i * 10;
 				list.Add(prm.SmallIconAsset);
 			}
 		}

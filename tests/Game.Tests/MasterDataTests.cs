@@ -112,15 +112,15 @@ public class MasterDataTests
 	}
 
 	[Fact]
-	public void ItemAssetListSamplesEveryTwentyFifthIdUpToTheLargest()
+	public void ItemAssetListNamesEveryBundleUpToTheLargestId()
 	{
 		Device.Run(Device.NewFolder(), () =>
 		{
 			SmileBuilder.BuildAll(Application.persistentDataPath);
-			// The largest id_item is the goods 614 (cid 6, pid 14): ids 0, 25, ..., 600.
+			// The largest id_item is the goods 614 (cid 6, pid 14): ids 0, 10, ..., 610.
 			List<string> list = BaseMasterItemData.GetItemAssetList();
-			Assert.Equal(25, list.Count);
-			Assert.Equal(new[] { "03/00/t_001", "03/00/t_003", "03/00/t_061" }, new[] { list[0], list[1], list[24] });
+			Assert.Equal(62, list.Count);
+			Assert.Equal(new[] { "03/00/t_001", "03/00/t_002", "03/00/t_062" }, new[] { list[0], list[1], list[61] });
 		});
 	}
 }
