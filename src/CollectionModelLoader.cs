@@ -464,6 +464,9 @@ public class CollectionModelLoader : MonoBehaviour {
 		//生成失敗
 		if(_blnIsFailed == true) {
 			DebugLog.Error("Create Model Failed");
+			this._blnIsFailed = false;
+			this._blnLoadingModel = false;
+			this._coroutine = null;
 			yield break;
 		}
 		

@@ -48,9 +48,9 @@ public class ModelTests
 	}
 
 	[Fact]
-	public void AFailedCollectionModelLeavesNoButtonAndChangingTheMemberBuildsAgain()
+	public void AFailedCollectionModelShowsTheButtonAgainAndChangingTheMemberBuildsAgain()
 	{
-		bool failed = false, buttonHidden = false, buttonBack = false, requested = false, rebuilt = false;
+		bool failed = false, buttonShown = false, buttonBack = false, requested = false, rebuilt = false;
 		Device.Run(Device.NewFolder(), () =>
 		{
 			Backend.Login("Collection");
@@ -66,7 +66,7 @@ public class ModelTests
 			SingleModelComponent first = null;
 			failed = EngineHost.RunUntil(() => (first = collection.GetComponentInChildren<SingleModelComponent>(true)) != null && first.BlnFailed, 600);
 			EngineHost.RunFrames(5);
-			buttonHidden = !button.activeSelf;
+			buttonShown = button.activeSelf;
 
 			collection.IntSelectCharaId = 3;
 			collection.CharaChange();
@@ -81,7 +81,7 @@ public class ModelTests
 			}, 600);
 		});
 		Assert.True(failed);
-		Assert.True(buttonHidden);
+		Assert.True(buttonShown);
 		Assert.True(buttonBack);
 		Assert.True(requested);
 		Assert.True(rebuilt);
