@@ -277,6 +277,7 @@ public class ConnectionBase
                     lockScreen(true);
 
                     if (this._blnOneMore) {
+                        this._blnOneMore = false;
                         count = 0;
                     } else {
                         this.lockScreen(false);
