@@ -96,10 +96,11 @@ public class CryptoData {
 		break;
 		case EnumCreateIv.AnyOne:
 		{
-			hasData = checkHasData(out cStr);		// あったらそれ使いたい
+			string storedStr;
+			hasData = checkHasData(out storedStr);		// あったらそれ使いたい
 			if (hasData) {
-				bool hasUid = checkCStr( cStr);
-				iv  = analizeCryptoIv( cStr, hasUid);	// バイト列解析鍵作る
+				bool hasUid = checkCStr( storedStr);
+				iv  = analizeCryptoIv( storedStr, hasUid);	// バイト列解析鍵作る
 				key = createTripleDesKey( true);			// uid使える前提
 			} else {
 				iv  = analizeCryptoIv( cStr, true);		// 渡されたら解析
