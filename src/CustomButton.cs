@@ -218,6 +218,10 @@ public class CustomButton : MonoBehaviour
         {
             this.changeSprite(ButtonType.Inactive);
             StopCoroutine("startLongTapCall");
+            if (current == this)
+            {
+                current = null;
+            }
         }
     }
 
@@ -244,6 +248,10 @@ public class CustomButton : MonoBehaviour
         {
             this.changeSprite(ButtonType.Select);
             StopCoroutine("startLongTapCall");
+            if (current == this)
+            {
+                current = null;
+            }
         }
     }
 
