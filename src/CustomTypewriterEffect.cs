@@ -207,7 +207,7 @@ public class CustomTypewriterEffect : MonoBehaviour
 			while (NGUIText.ParseSymbol(mFullText, ref mCurrentOffset)) { }
 
 			// Advance the counter
-			mCurrentOffset++;
+			if (mCurrentOffset < mFullText.Length) mCurrentOffset++;
 
 			float delay = 1f / this.charsPerSecond;
 			char c = (textLength < mFullText.Length ? mFullText[textLength] : '\n');

@@ -1,5 +1,7 @@
-// J12: a story's end recorded on the server (318, 304, 318) as StoryMain.storyEnd sends it.
+// J12: a story's end recorded on the server (318, 304, 318) as StoryMain.storyEnd sends it, and a
+// line typed to its end.
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class StoryTests
@@ -50,5 +52,25 @@ public class StoryTests
 		Assert.True(again);
 		Assert.Equal(new[] { 304 }, resent);
 		Assert.Equal(2, secondCount);
+	}
+
+	// A story line whose text ends in a colour tag: the typewriter still reaches the end and calls
+	// onFinished (StoryMain.MessageFinish), which shows the next-page marker and the choices.
+	[Fact]
+	public void ALineEndingInAColourTagFinishesTyping()
+	{
+		bool finished = false;
+		string shown = null;
+		Device.Run(Device.NewFolder(), () =>
+		{
+			GameObject line = new GameObject("LblMessage");
+			line.AddComponent<UILabel>().text = "[ff0000]Hi[-]";
+			CustomTypewriterEffect writer = line.AddComponent<CustomTypewriterEffect>();
+			writer.onFinished.Add(new EventDelegate(() => finished = true));
+			EngineHost.RunUntil(() => finished, 60 * 5);
+			shown = line.GetComponent<UILabel>().text;
+		});
+		Assert.True(finished);
+		Assert.Equal("[ff0000]Hi[-]", shown);
 	}
 }
