@@ -11,6 +11,7 @@ public class FriendIcon : MonoBehaviour
 	private UserSupportData _customSupport = null;
 
 	private TResourceAutoPtr<DownloadResourceObject> _resTex = new TResourceAutoPtr<DownloadResourceObject>();
+	private bool _blnDepthShifted = false;
 
 	public UserFriendData CustomFriend
 	{
@@ -78,9 +79,12 @@ public class FriendIcon : MonoBehaviour
 				texIcon.gameObject.SetActive(true);
 				gobjDefaultIcon.SetActive(false);
 				texIcon.mainTexture = downloadRes.GetTexture2D();
-				// Moves the texture one unit along z each time a download succeeds, so repeated
-				// loads on one icon add up.
-				texIcon.transform.localPosition += new Vector3(0, 0, 1);
+				// Moves the texture one unit along z on the first successful download only, so
+				// repeated loads on one icon do not add up.
+				if (!_blnDepthShifted) {
+					texIcon.transform.localPosition += new Vector3(0, 0, 1);
+					_blnDepthShifted = true;
+				}
 				return;
 			}
 
