@@ -6,6 +6,7 @@ public class ItemImage : MonoBehaviour
 {
 	private TResourceAutoPtr<AssetBundleResourceObject>	_resTex = new TResourceAutoPtr<AssetBundleResourceObject>();
 	private string _strName = string.Empty;											//!< 設定したTextreの名前
+	private bool _blnDepthShifted = false;
 	
 // パブリックメソッド
 	/*
@@ -34,6 +35,7 @@ public class ItemImage : MonoBehaviour
 		tex.gameObject.SetActive(true);
 		// Cleared so the previous item's image does not show while the new one loads.
 		tex.mainTexture = null;		// 一旦ヌることで見えないようにする
+		_strName = string.Empty;
 		_resTex.Reset(Singleton<ResourceManager>.Instance.CreateResourceObject<AssetBundleResourceObject>(item.LargeIconAsset,
 		                                          (ResourceObject o) => {
 			// Hidden first so a failed load leaves nothing shown.
@@ -53,7 +55,11 @@ public class ItemImage : MonoBehaviour
 					// time.
 					_strName = item.LargeIconAsset;
 					// UITextureが指定のDepthに来るように手前に1だけ移動しておく
-					tex.transform.localPosition += new Vector3(0, 0, 1);
+					if(!_blnDepthShifted)
+					{
+						tex.transform.localPosition += new Vector3(0, 0, 1);
+						_blnDepthShifted = true;
+					}
 				}
 				else
 				{
