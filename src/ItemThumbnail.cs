@@ -8,6 +8,7 @@ public class ItemThumbnail : MonoBehaviour
 	//! 内部使用
 	//!-----------------------------
 	private TResourceAutoPtr<AssetBundleResourceObject>	_resTex = new TResourceAutoPtr<AssetBundleResourceObject>();
+	private bool _blnDepthShifted = false;
 		
 	//!-----------------------------
 	//! プロパティメソッド
@@ -75,7 +76,11 @@ public class ItemThumbnail : MonoBehaviour
 						sprite.atlas = (atlas.mainAsset as GameObject).GetComponent<UIAtlas>();
 						sprite.spriteName = item.SmallIconImage;
 						// UISpriteが指定のDepthに来るように手前に1だけ移動しておく
-						sprite.transform.localPosition += new Vector3(0, 0, 1);
+						if(!_blnDepthShifted)
+						{
+							sprite.transform.localPosition += new Vector3(0, 0, 1);
+							_blnDepthShifted = true;
+						}
 					}
 				}
 				else
