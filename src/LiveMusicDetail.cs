@@ -70,11 +70,15 @@ public class LiveMusicDetail : MonoBehaviour
 		UISprite sprTitle = transform.FindChild("RootText/SprTitle").GetComponent<UISprite>();
 		if (sprTitle.spriteName.Equals(_customMusic.MusicDetailTitle))
 			return;
+		string title = _customMusic.MusicDetailTitle;
+		sprTitle.spriteName = string.Empty;
 
 		// Reset releases any previous title bundle held by the pointer before holding the new one.
 		_resTexTitle.Reset(Singleton<ResourceManager>.Instance.CreateResourceObject<AssetBundleResourceObject>(
 			_customMusic.ImageAssetBundle,
 			(o) => {
+				if (!title.Equals(_customMusic.MusicDetailTitle))
+					return;
 				// Hidden first so a failed or empty load leaves no stale title visible; shown
 				// again only once the atlas is set.
 				sprTitle.gameObject.SetActive(false);
@@ -89,7 +93,7 @@ public class LiveMusicDetail : MonoBehaviour
 						if (ab != null) {
 							sprTitle.gameObject.SetActive(true);
 							sprTitle.atlas = ((GameObject) ab.mainAsset).GetComponent<UIAtlas>();
-							sprTitle.spriteName = _customMusic.MusicDetailTitle;
+							sprTitle.spriteName = title;
 						}
 					} else {
 						_resTexTitle.Reset();
@@ -107,10 +111,14 @@ public class LiveMusicDetail : MonoBehaviour
 		UISprite sprIcon = transform.FindChild("RootJacket/SprIcon").GetComponent<UISprite>();
 		if (sprIcon.spriteName.Equals(_customMusic.PicIcon))
 			return;
+		string icon = _customMusic.PicIcon;
+		sprIcon.spriteName = string.Empty;
 
 		_resTexJacket.Reset(Singleton<ResourceManager>.Instance.CreateResourceObject<AssetBundleResourceObject>(
 			_customMusic.ImageAssetBundle,
 			(o) => {
+				if (!icon.Equals(_customMusic.PicIcon))
+					return;
 				sprIcon.gameObject.SetActive(false);
 				if (o.IsFailed()) {
 					_resTexJacket.Reset();
@@ -123,7 +131,7 @@ public class LiveMusicDetail : MonoBehaviour
 						if (ab != null) {
 							sprIcon.gameObject.SetActive(true);
 							sprIcon.atlas = ((GameObject) ab.mainAsset).GetComponent<UIAtlas>();
-							sprIcon.spriteName = _customMusic.PicIcon;
+							sprIcon.spriteName = icon;
 						}
 					} else {
 						_resTexJacket.Reset();
