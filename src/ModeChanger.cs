@@ -17,6 +17,7 @@ public class ModeChanger : MonoBehaviour
 	private float _fltMoveTime = 1.3f;
 
 	private System.Action _callback = null;
+	private System.Action _endCallback = null;
 	private bool _blnStart = false;
 
 	private Vector3 _vecTarget = Vector3.zero;
@@ -45,7 +46,7 @@ public class ModeChanger : MonoBehaviour
 		{
 			_camera.localPosition = _vecTarget;
 			_blnStart = false;
-			StartCoroutine(fadeStart());
+			StartCoroutine(fadeStart(_endCallback));
 		}
 	}
 
@@ -57,6 +58,7 @@ public class ModeChanger : MonoBehaviour
 	public void StartFade(float end,float time,System.Action callback,System.Action endCallback=null)
 	{
 		_callback = callback;
+		_endCallback = endCallback;
 
 		// Fade-in and fade-out time are taken off both the move length and the end time, so the
 		// camera arrives before the fade starts.
