@@ -142,9 +142,8 @@ namespace PlayerPrefsWrapper
 
             int returnData;
             hasData = GetIntWithCache(keyName, isDeleteData, out returnData);
-            // Any nonzero stored value reads as true. A missing key yields DEFAULT_VALUE_INT,
-            // which is nonzero.
-            return (returnData == 0) ? false : true;
+            // Any nonzero stored value reads as true; a missing key reads as false.
+            return (hasData == false || returnData == 0) ? false : true;
         }
 
         /**
