@@ -114,7 +114,7 @@ public class ResourceManager : Singleton<ResourceManager> {
 	/// </summary>
 	private int				_intCleaningIndex = 0;															// クリーニングを行っているハッシュテーブルのインデックス
 	/// <summary>
-	/// Set once and never cleared here, so Delete runs at most once per manager.
+	/// Set while Delete runs and cleared when it finishes, so nested Delete calls do nothing.
 	/// </summary>
 	private bool			_blnDeleting = false;															// 削除中かどうか
 
@@ -281,6 +281,8 @@ public class ResourceManager : Singleton<ResourceManager> {
 				next = null;
 			}
 		}
+
+		_blnDeleting = false;
 	}
 
 	/**
