@@ -145,10 +145,13 @@ public class ResultMenu : MonoBehaviour
 
 	public void OnTap()
 	{
-		// A tap before EndWait skips the animation. Later taps leave the screen.
+		// A tap during the three phases skips the animation. Taps from EndWait on leave the screen.
 		if (_enumState < State.EndWait)
 		{
-			skipUpdate();
+			if (_enumState >= State.Phase1 && _enumState < State.Result)
+			{
+				skipUpdate();
+			}
 		}
 		else
 		{
@@ -558,6 +561,13 @@ public class ResultMenu : MonoBehaviour
 			yield return null;
 		}
 
+		_gobjItemRoot.transform.localEulerAngles = Vector3.zero;
+		foreach (var spr in _tranRankItems)
+		{
+			changeVisible(spr, true);
+		}
+		_sprBar.fillAmount = expEndVal;
+
 		//プレゼントを表示
 		changeVisible(_tranPresent, true);
 		yield return null;
@@ -845,9 +855,9 @@ public class ResultMenu : MonoBehaviour
 		}
 		setText(_lblHeart, _intHeart.ToString("0"));
 
-		// Same end value as in updatePhase3, based on the bar's current fill.
+		// Same end value as in updatePhase3, based on the bar's starting fill.
 		float expMaxVal = DataManager.GetUserStatusData().GetRankExp() - _fltRankExp;
-		float expEndVal = (expMaxVal + _sprBar.fillAmount) % 1f;
+		float expEndVal = (expMaxVal + _fltRankExp % 1f) % 1f;
 		setSlider(_sprBar, expEndVal);
 
 		_gobjItemRoot.transform.localEulerAngles = Vector3.zero;
