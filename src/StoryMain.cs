@@ -203,7 +203,7 @@ public class StoryMain : MonoBehaviour
 		// When resuming, the earlier entries are replayed without animation. This leaves the
 		// characters, background and music as they would be at startidx. Sound effects and
 		// messages are not replayed.
-		while(_intNowIndex < startidx)
+		while(_intNowIndex < startidx && _intNowIndex < _customMainData.Data.Length)
 		{
 			setChara(true);
 			setBackGround(true);
