@@ -332,7 +332,7 @@ public class TrackManager	: Singleton<TrackManager> {
 			// With no effect requested, long notes (types 2 and 6) still stop their hold effect so
 			// it does not keep playing.
 			if(obj.TrackData.type == 2 || obj.TrackData.type == 6) {
-				if(m_EffectList != null) {
+				if(m_EffectList != null && pos >= 0 && m_EffectList.Length > pos && m_EffectList[pos] != null) {
 					m_EffectList[pos].stop_long();
 				}
 			}
