@@ -641,12 +641,21 @@ public class TutorialDialog : MonoBehaviour
 	/// <param name="voice_group">ボイスグループ</param>
 	private void _RequestVoice(ContentData.EnumVoiceGroup voice_group)
 	{
-		// A group with no voice returns before anything is stored or counted, so it never raises
-		// _intLoadCount toward _intLoadCountMax.
+		// A group with no voice returns before anything is stored, but it is still counted so
+		// _intLoadCount can reach _intLoadCountMax.
 		MasterVoiceData voice_data = new MasterVoiceData(voice_group, 7);
 		if(voice_data.IdVoice <= 0)
 		{
 			// 指定群のボイスが存在しない
+			++this._intLoadCount;
+			if(_intLoadCountMax <= _intLoadCount)
+			{
+				this._enumState = TutorialDialog.State.LoadEnd;
+				if(this._callback != null)
+				{
+					this._callback(TutorialDialog.State.LoadEnd, 0.0f);
+				}
+			}
 			return;
 		}
 		// Voices are keyed by the group value cast to short, while _PlayVoice looks them up by the
