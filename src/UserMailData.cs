@@ -144,9 +144,10 @@ public class UserMailData : BaseData
 	{
 		if( _lstUserMailData == null )					{ return null; }
 		
-		// The indexer throws KeyNotFoundException when no_mail is absent; null comes back only
-		// when the list itself is null.
-		return _lstUserMailData[no_mail];
+		// Null comes back when the list itself is null or when no_mail is absent.
+		UserMailData data;
+		if( _lstUserMailData.TryGetValue( no_mail, out data ) )	{ return data; }
+		return null;
 	}
 	
 	/// <summary>
