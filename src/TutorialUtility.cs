@@ -22,12 +22,11 @@ public class TutorialUtility
      */
     private static bool IsTutorialEnd(PlayerPrefsWrapper.EnumTutorial type)
     {
-        // Receives the "key exists" result from GetInt, despite its name.
-        bool hasError = false;
+        bool hasData = false;
         //指定チュートリアルのキーから、FLAG値を取得する
-        int status = WrapPPrefs.GetInt(type, out hasError);
+        int status = WrapPPrefs.GetInt(type, out hasData);
         //チュートリアルOPENフラグか判定し、該当する場合trueを返す
-        return hasError && (status == FLAG_OPEN);
+        return hasData && (status == FLAG_OPEN);
     }
 
     /**

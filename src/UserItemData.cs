@@ -595,15 +595,15 @@ public class UserItemData : BaseData
 	/// <returns>The tutorial costume.</returns>
 	public MasterCostumeData GetTutorialCostume()
 	{
-		bool hasError = false;
-		// hasError is overwritten by each read, so only the result of the last GetInt decides the
+		bool hasData = false;
+		// hasData is overwritten by each read, so only the result of the last GetInt decides the
 		// branch below.
-		int tmpCid = PlayerPrefsWrapper.WrapPPrefs.GetInt (PlayerPrefsWrapper.EnumTutorialScore.COSTUME_CID, out hasError);
-		int tmpPid = PlayerPrefsWrapper.WrapPPrefs.GetInt (PlayerPrefsWrapper.EnumTutorialScore.COSTUME_PID, out hasError);
-		int tmpId = PlayerPrefsWrapper.WrapPPrefs.GetInt (PlayerPrefsWrapper.EnumTutorialScore.COSTUME_ID, out hasError);
+		int tmpCid = PlayerPrefsWrapper.WrapPPrefs.GetInt (PlayerPrefsWrapper.EnumTutorialScore.COSTUME_CID, out hasData);
+		int tmpPid = PlayerPrefsWrapper.WrapPPrefs.GetInt (PlayerPrefsWrapper.EnumTutorialScore.COSTUME_PID, out hasData);
+		int tmpId = PlayerPrefsWrapper.WrapPPrefs.GetInt (PlayerPrefsWrapper.EnumTutorialScore.COSTUME_ID, out hasData);
 
 		MasterCostumeData item;
-		if (hasError) {
+		if (hasData) {
 			// A constructor never returns null, so this branch always returns once it is entered.
 			item = new MasterCostumeData((short)tmpCid, (short)tmpPid, tmpId, 1);
 			if (item != null) {
@@ -627,8 +627,8 @@ public class UserItemData : BaseData
 	public List<MasterGoodsData> GetTutorialGoods()
 	{
 		List<MasterGoodsData> lstItem = new List<MasterGoodsData> ();
-		bool hasError = false;
-		int tmpRank = PlayerPrefsWrapper.WrapPPrefs.GetInt (PlayerPrefsWrapper.EnumTutorialScore.RANK, out hasError);
+		bool hasData = false;
+		int tmpRank = PlayerPrefsWrapper.WrapPPrefs.GetInt (PlayerPrefsWrapper.EnumTutorialScore.RANK, out hasData);
 		int rare = 1;
 
 		// Ranks add up: rank N yields N items, one from each threshold at or below it, with a
@@ -702,13 +702,13 @@ public class UserItemData : BaseData
 	private MasterGoodsData GetTutorialGoodsFromRank(int rare, PlayerPrefsWrapper.EnumTutorialScore cid, PlayerPrefsWrapper.EnumTutorialScore pid, PlayerPrefsWrapper.EnumTutorialScore id) {
 		MasterGoodsData item;
 
-		bool hasError = false;
-		int tmpCid = PlayerPrefsWrapper.WrapPPrefs.GetInt (cid, out hasError);
-		int tmpPid = PlayerPrefsWrapper.WrapPPrefs.GetInt (pid, out hasError);
-		int tmpId = PlayerPrefsWrapper.WrapPPrefs.GetInt (id, out hasError);
-		// As in GetTutorialCostume, only the last read sets hasError, and a stored item always
+		bool hasData = false;
+		int tmpCid = PlayerPrefsWrapper.WrapPPrefs.GetInt (cid, out hasData);
+		int tmpPid = PlayerPrefsWrapper.WrapPPrefs.GetInt (pid, out hasData);
+		int tmpId = PlayerPrefsWrapper.WrapPPrefs.GetInt (id, out hasData);
+		// As in GetTutorialCostume, only the last read sets hasData, and a stored item always
 		// wins over the rare value passed in.
-		if (hasError) {
+		if (hasData) {
 			item = new MasterGoodsData((short)tmpCid, (short)tmpPid, tmpId, 1);
 			if (item != null) {
 				// 一度作ったやつがあったらそれを使い回す
