@@ -60,7 +60,7 @@ public class ChargeMoney : MonoBehaviour
 	public void OnMarketPurchase(PurchasableVirtualItem pvi, string purchaseToken, Dictionary<string, string> payload)
 	{
 		string userAccountData = DataManager.GetUserAccountData();
-		// The lock taken in BuyCrystal is not released on this path.
+		// openError's dialog releases every screen lock, the one taken in BuyCrystal included.
 		if (string.IsNullOrEmpty(userAccountData)) {	// nullの場合は再度エラー表示して通り抜け
 			openError();
 			return;

@@ -276,8 +276,8 @@ public class MenuTutorialDialog : DialogBase
 			obj.transform.localScale = Vector3.one;
 			obj.transform.localPosition = Vector3.zero;
 			_customSelection = obj.transform.GetComponent<SelectionPoint>();
-			// This runs from initialization, before SetParameter, when _intSelectType is still -1,
-			// so this index lookup is reached while it is unset.
+			// This runs from initialization at Start, after the opener's SetParameter has set
+			// _intSelectType.
 			int cnt = DESCRIPTION_LIST[_intSelectType].Length;
 			if (_blnIsAll) {
 				// In all-groups mode the dots span every page: 3 + 8 + 2 + 2 = 15.

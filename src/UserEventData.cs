@@ -26,8 +26,8 @@ public class UserEventData : BaseData
 	[SerializeField] string					event_body;
 
 	/// <summary>
-	/// This field is not serialized, so it stays 0 unless code sets it. The genre 2 and 3 checks
-	/// below depend on it.
+	/// Not marked for serialization, but SetFields fills it from the reply like the fields above.
+	/// The genre 2 and 3 checks below depend on it.
 	/// </summary>
 	private int								event_genre;
 								
