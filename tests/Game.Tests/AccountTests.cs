@@ -1,4 +1,4 @@
-// J1, J2, J3: the title's start, a new player at the tutorial's end, and the account transfer,
+// The title's start, a new player at the tutorial's end, and the account transfer,
 // through the game's own classes against the server stand-in.
 using System.IO;
 using System.Linq;

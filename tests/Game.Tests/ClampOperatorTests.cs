@@ -1,4 +1,4 @@
-// J24: ClampNumericOperator's operators give the clamped value at both ends, for each type.
+// ClampNumericOperator's operators give the clamped value at both ends, for each type.
 using Xunit;
 
 public class ClampOperatorTests

@@ -1,4 +1,4 @@
-// J13: the collection's requests (319, 314, 310, 307, 308, 309, 356, 357) through the Connect classes and DataManager.
+// The collection's requests (319, 314, 310, 307, 308, 309, 356, 357) through the Connect classes and DataManager.
 using System.Linq;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// J1, J18, J19: what the title's requests and downloads rest on: the version check, retries and
+// What the title's requests and downloads rest on: the version check, retries and
 // the error dialog of a failing connection, the download list and the files it lists, and a named
 // resource loaded from the CDN, then from the disk cache.
 using System.IO;

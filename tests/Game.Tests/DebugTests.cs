@@ -1,4 +1,4 @@
-// J24 Debug menu, log and tweakers: off while BuildInfo's flags are false; the menu's tree and touch lock in a debug build.
+// Debug menu, log and tweakers: off while BuildInfo's flags are false; the menu's tree and touch lock in a debug build.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// J19: the download list (dd_001): version check against the server's index, file hash checks and downloaded flags.
+// The download list (dd_001): version check against the server's index, file hash checks and downloaded flags.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J16: friends: the apply after a live (306, 318), opening a new entry and accepting (317, 313), favourite (317), delete (312).
+// Friends: the apply after a live (306, 318), opening a new entry and accepting (317, 313), favourite (317), delete (312).
 using System.Linq;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// J14: the gacha: the entry (315) pays, the draw (311) gives a costume that UserItemData lists as new.
+// The gacha: the entry (315) pays, the draw (311) gives a costume that UserItemData lists as new.
 using System.Linq;
 using Xunit;
 

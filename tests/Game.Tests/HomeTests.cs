@@ -1,4 +1,4 @@
-// J6: the home screen's mail box (212, 301, 302), events (205, 320) and ranking entry (203, 303).
+// The home screen's mail box (212, 301, 302), events (205, 320) and ranking entry (203, 303).
 using System.Linq;
 using UnityEngine;
 using Xunit;

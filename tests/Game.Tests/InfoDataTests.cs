@@ -1,4 +1,4 @@
-// J6, J18: the info list (data type 112) read from a reply by DataManager.SetUserData, counted as
+// The info list (data type 112) read from a reply by DataManager.SetUserData, counted as
 // Home and MailDialog count it.
 using System.Collections;
 using System.Collections.Generic;

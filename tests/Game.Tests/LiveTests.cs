@@ -1,4 +1,4 @@
-// J8, J9: a live's supporters (210, 207), its start (352) and score (305, 318), and the stamina
+// A live's supporters (210, 207), its start (352) and score (305, 318), and the stamina
 // and crystal shortfalls (352, 354).
 using System.Linq;
 using Xunit;

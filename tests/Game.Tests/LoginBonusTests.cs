@@ -1,4 +1,4 @@
-// J7 Login bonus and weekly-mission bonus: LoginUtility's chain, LoginBonus, WMLoginBonus and their data from 201.
+// Login bonus and weekly-mission bonus: LoginUtility's chain, LoginBonus, WMLoginBonus and their data from 201.
 using System;
 using UnityEngine;
 using Xunit;

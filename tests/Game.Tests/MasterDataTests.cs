@@ -1,4 +1,4 @@
-// J20: the Master*Data records fill from the master database (md_001) built into persistent data.
+// The Master*Data records fill from the master database (md_001) built into persistent data.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// J5 Menu: SceneChanger's pages, header and BGM, MenuStatusSetting's status bar, MenuSceneFadeManager's fades.
+// Menu: SceneChanger's pages, header and BGM, MenuStatusSetting's status bar, MenuSceneFadeManager's fades.
 using UnityEngine;
 using Xunit;
 

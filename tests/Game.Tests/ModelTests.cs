@@ -1,4 +1,4 @@
-// J23 3D models: ModelLoader's stage line-up, ModelComponent/SingleModelComponent bundles through ResourceManager, CollectionModelLoader, BlinkMorphHelper.
+// 3D models: ModelLoader's stage line-up, ModelComponent/SingleModelComponent bundles through ResourceManager, CollectionModelLoader, BlinkMorphHelper.
 using UnityEngine;
 using Xunit;
 using static PrefabParts;

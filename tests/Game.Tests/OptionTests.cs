@@ -1,4 +1,4 @@
-// J15: the options' name change (351), favourite member (358), serial code (404) and inviting code (405).
+// The options' name change (351), favourite member (358), serial code (404) and inviting code (405).
 using Xunit;
 
 public class OptionTests

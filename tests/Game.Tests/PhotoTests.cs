@@ -1,4 +1,4 @@
-// J17 Photos: FrameCaptureManager's captures, PictureSelectDialog and PictureDecisionDialog, ScreenShotScript's upload to the bucket.
+// Photos: FrameCaptureManager's captures, PictureSelectDialog and PictureDecisionDialog, ScreenShotScript's upload to the bucket.
 using System;
 using System.IO;
 using PlayerPrefsWrapper;

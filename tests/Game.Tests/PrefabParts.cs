@@ -1,4 +1,4 @@
-// Test helper (J7, J10, J11, J17): what prefabs hold for the code that loads them. The engine
+// Test helper: what prefabs hold for the code that loads them. The engine
 // stand-in loads a prefab as a blank placeholder, the same object for each load of a path; these
 // add to that placeholder the components and named children the game's code looks up, so each
 // Instantiate clones them. Children are placeholders of their own (path + "/" + name), so nothing

@@ -1,4 +1,4 @@
-// J4: the crystal purchase: the age question, 321, the store (billing stand-in: unpaid), and the receipt kept and sent with 355.
+// The crystal purchase: the age question, 321, the store (billing stand-in: unpaid), and the receipt kept and sent with 355.
 using System.Linq;
 using PlayerPrefsWrapper;
 using Soomla.Store;

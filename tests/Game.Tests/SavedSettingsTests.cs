@@ -1,4 +1,4 @@
-// J22: saved settings through WrapPPrefs survive a restart of the app on the same data folder.
+// Saved settings through WrapPPrefs survive a restart of the app on the same data folder.
 using PlayerPrefsWrapper;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// J9: score rules through ScoreManager as GameManager drives it (_LoadJson, SetScore, retry's Clear).
+// Score rules through ScoreManager as GameManager drives it (_LoadJson, SetScore, retry's Clear).
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// J21 Sound: SoundManager's settings, BGM, SE and voices by voice group through SoundUtility and MasterVoiceData.
+// Sound: SoundManager's settings, BGM, SE and voices by voice group through SoundUtility and MasterVoiceData.
 using System.IO;
 using PlayerPrefsWrapper;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J12: a story's end recorded on the server (318, 304, 318) as StoryMain.storyEnd sends it, and a
+// A story's end recorded on the server (318, 304, 318) as StoryMain.storyEnd sends it, and a
 // line typed to its end.
 using System.Linq;
 using UnityEngine;

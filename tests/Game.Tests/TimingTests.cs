@@ -1,4 +1,4 @@
-// J11 Timing calibration and device offsets: TimingCtrl, TimingSettindDialog, DeviceTimingParam and the TIMING setting.
+// Timing calibration and device offsets: TimingCtrl, TimingSettindDialog, DeviceTimingParam and the TIMING setting.
 using PlayerPrefsWrapper;
 using UnityEngine;
 using Xunit;

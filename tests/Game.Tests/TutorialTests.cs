@@ -1,4 +1,4 @@
-// J10 Tutorial live and its result: TutorialDialog over TutorialDataCtrl's script, TutorialResultMenu and the tutorial gifts.
+// Tutorial live and its result: TutorialDialog over TutorialDataCtrl's script, TutorialResultMenu and the tutorial gifts.
 using PlayerPrefsWrapper;
 using UnityEngine;
 using Xunit;
