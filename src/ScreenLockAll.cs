@@ -82,15 +82,13 @@ public sealed class ScreenLockAll : MonoBehaviour
 	/// </summary>
 	public static void AllEnd()
 	{
-		// With no overlay the list is left alone, so stale owners can remain and keep IsActive
-		// true.
+		// Drops every owner, whoever called Begin, even when the overlay is already gone.
+		_lstLock.Clear();
+
 		if (Current == null)
 		{
 			return;
 		}
-
-		// Drops every owner, whoever called Begin.
-		_lstLock.Clear();
 
         Object.Destroy(Current.gameObject);
         Current = null;

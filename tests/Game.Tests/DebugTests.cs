@@ -53,9 +53,18 @@ public class DebugTests
 			EngineHost.Step();
 			Assert.False(ScreenLockAll.IsActive);
 
-			// The debug manager stays across scenes like the other managers.
+			// The open menu's lock outlives a scene change that takes the overlay; an error dialog's AllEnd still clears it.
+			menu.Open();
+			EngineHost.Step();
 			Application.LoadLevel("MenuScene");
 			EngineHost.Step();
+			Assert.True(ScreenLockAll.Current == null);
+			DialogUtil.OpenDefaultDialogError("確認", "error");
+			Assert.False(ScreenLockAll.IsActive);
+			menu.Close();
+			EngineHost.Step();
+
+			// The debug manager stays across scenes like the other managers.
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<DebugManager>());
 		});
 	}
