@@ -334,6 +334,10 @@ public class GameManager : Singleton<GameManager>
     /// </summary>
     private float _fltUpdateTime = 0f;
     /// <summary>
+    /// 前フレームで読んだサウンド再生時間
+    /// </summary>
+    private float _fltMusicTimeOld = 0f;
+    /// <summary>
     /// 楽曲再生中の再生時間用インターバル
     /// </summary>
     private int _intInterval = 0;
@@ -2290,8 +2294,8 @@ public class GameManager : Singleton<GameManager>
 			{
 				float musicTime = Singleton<SoundManager>.instance.FltMusicTime_Ingame;
 				// Audio time often repeats across frames. Adding frame time when it is unchanged
-				// keeps the clock moving.
-				if (_fltUpdateTime == musicTime)
+				// from the last frame's reading keeps the clock moving.
+				if (_fltMusicTimeOld == musicTime)
 				{
 					_fltUpdateTime += Time.deltaTime;
 				}
@@ -2299,6 +2303,7 @@ public class GameManager : Singleton<GameManager>
 				{
 					_fltUpdateTime = musicTime;
 				}
+				_fltMusicTimeOld = musicTime;
 
                 realTime += Time.deltaTime;
 
